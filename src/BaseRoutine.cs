@@ -21,7 +21,7 @@ using System.Linq;
 
 namespace EVTAVAN.ARC.Engine
 {
-    public class BaseRoutine
+    public static class BaseRoutine
     {
         #region GTIN LABEL
 
@@ -438,7 +438,7 @@ namespace EVTAVAN.ARC.Engine
         /// <param name="LocRM"></param>
         /// <param name="LocName"></param>
         /// <returns></returns>
-        public static string GetStringCheck(ResourceManager LocRM, string LocName)
+        public static string GetStringCheck(this ResourceManager LocRM, string LocName)
         {
             // A missing resource key yields this marker text instead of null, so callers always
             // get a string.
@@ -468,7 +468,7 @@ namespace EVTAVAN.ARC.Engine
         /// <param name="LocName"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        public static string GetStringCheck(ResourceManager LocRM, string LocName, string[] param)
+        public static string GetStringCheck(this ResourceManager LocRM, string LocName, params string[] param)
         {
             if (param == null) param = new string[0];
             String Getresult = BaseRoutine.GetStringCheck(LocRM, LocName);

@@ -226,12 +226,12 @@ namespace EVTAVAN.ARC.Engine
             // gives the same result both times.
             if (cmd.CommandType == ClientCmdTypeEnum.ProdLineCmd && ((cmd as ClientCmdProdLine).Cmd.CommandType == ProductionLineCmdTypeEnum.ClientRPCCmd ||
                 (cmd as ClientCmdProdLine).Cmd.CommandType == ProductionLineCmdTypeEnum.RPCClientResponseCmd ||
-                ((cmd as ClientCmdProdLine).Cmd.CommandType == ProductionLineCmdTypeEnum.ModuleCmd && ((cmd as ClientCmdProdLine).Cmd as PLModuleCmdBase).PLModuleCmdType == PLModuleCmdTypeEnum.ClientRPCModuleCmd))
+                ((cmd as ClientCmdProdLine).Cmd.CommandType == ProductionLineCmdTypeEnum.PLModuleCmd && ((cmd as ClientCmdProdLine).Cmd as PLModuleCmdBase).PLModuleCmdType == PLModuleCmdTypeEnum.ClientRPCModuleCmd))
                  ||
-                (cmd.CommandType == ClientCmdTypeEnum.ReaderCmd && ((cmd as ClientCmdReader).Cmd.CommandType == RFIDReaderCmdTypeEnum.ClientRPCRequestCmd ||
+                (cmd.CommandType == ClientCmdTypeEnum.RFIDReaderCmd && ((cmd as ClientCmdReader).Cmd.CommandType == RFIDReaderCmdTypeEnum.ClientRPCRequestCmd ||
                 (cmd as ClientCmdReader).Cmd.CommandType == RFIDReaderCmdTypeEnum.ClientRPCResponseCmd))
                  ||
-                (cmd.CommandType == ClientCmdTypeEnum.ReaderCmd && ((cmd as ClientCmdReader).Cmd.CommandType == RFIDReaderCmdTypeEnum.ClientRPCRequestCmd ||
+                (cmd.CommandType == ClientCmdTypeEnum.RFIDReaderCmd && ((cmd as ClientCmdReader).Cmd.CommandType == RFIDReaderCmdTypeEnum.ClientRPCRequestCmd ||
                 (cmd as ClientCmdReader).Cmd.CommandType == RFIDReaderCmdTypeEnum.ClientRPCResponseCmd))
                  ||
                 (cmd.CommandType == ClientCmdTypeEnum.RPCClientCmd && (cmd as ClientCmdRPCClient).Cmd.RPCType == RPCTypeEnum.Request))

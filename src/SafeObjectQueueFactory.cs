@@ -10,6 +10,14 @@ namespace EVTAVAN.ARC.Engine
         public const int DefaultMaxQueueLength = 10000;
 
         /// <summary>
+        /// A queue with no database behind it: no engine ID or connection string is given.
+        /// </summary>
+        static public SafeObjectQueue<T> CreateQueue<T>(bool useDbQueues)
+        {
+            return CreateQueue<T>(useDbQueues, Guid.Empty, null, null);
+        }
+
+        /// <summary>
         /// Database queues may already hold items from an earlier run, so the event is signalled to
         /// wake consumers that would otherwise wait for a new enqueue.
         /// </summary>

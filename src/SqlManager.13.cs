@@ -2,12 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
-using EVTAVAN.ARC.Engine.Constant;
-using Memphis.Linq;
-using EVTAVAN.ARC.Engine.Exceptions;
-using EVTAVAN.ARC.Engine.Entities;
 using EVTAVAN.ARC.Engine.Utilities;
-using FileDeCryptV2;
 
 namespace EVTAVAN.ARC.Engine
 {

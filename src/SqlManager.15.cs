@@ -5,7 +5,6 @@ using System.Data.Common;
 using System.ServiceModel;
 using System.Resources;
 using EVTAVAN.ARC.Engine;
-using CompactFormatterPlus;
 using System.Drawing;
 using System.Drawing.Printing;
 
@@ -14,15 +13,6 @@ namespace EVTAVAN.ARC.Engine
     public partial class SqlManager : IDisposable
     {
         #region ASConfCurrent - Globals
-
-        /// <summary>
-        /// Doubles single quotes so the value can sit inside a '...' literal; null passes through
-        /// unchanged and concatenates as an empty string.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         public static SqlParam GetFDCWORDT_HU_NOT_ASSIGNED(string parPntid, string parOrdtyp, string parOrdid)
         {

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Globalization;
 using System.Linq;
 using ENG = EVTAVAN.ARC.Engine;
-using COM = EVTAVAN.ARC.Common;
 
 
 
@@ -692,10 +691,6 @@ namespace EVTAVAN.ARC.Engine
                                     , (SqlTransaction)null);
         }
 
-        private static string EscapeLiteral(string value)
-        {
-            return value == null ? string.Empty : value.Replace("'", "''");
-        }
     }
 
 

@@ -6,12 +6,8 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 
-using EVTAVAN.ARC.Common;
 using EVTAVAN.ARC.Engine;
 using EVTAVAN.ARC.Engine.Configuration;
-using EVTAVAN.ARC.SqlConnectors;
-using EVTAVAN.ARC.Engine.DataSource;
-using EVTAVAN.ARC.Engine.DataSource.Sql;
 using EVTAVAN.ARC.Engine.Configuration.DeviceControls;
 
 namespace EVTAVAN.ARC.Engine
@@ -581,13 +577,6 @@ namespace EVTAVAN.ARC.Engine
                 Result = "0";
             }
             return Result;
-        }
-
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubling single quotes keeps the value inside a quoted SQL literal. A null input
-            // stays null and concatenates as an empty literal ''.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         public static string GetADCCOUNT(string parPntid, string parTRNTYP, string parKeyval, string parCNTVAL1, string parCNTVAL2, string parCNTTYP, string parSTAID, int partop, string origin, string stareq, string parPPM)

@@ -123,14 +123,6 @@ namespace EVTAVAN.ARC.Engine
             return strSql;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubling single quotes keeps a value inside its quoted literal. For example, O'Brien
-            // becomes O''Brien. Null stays null, and concatenating null gives an empty string, so
-            // the condition becomes = ''.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #endregion
 
         #region Procs

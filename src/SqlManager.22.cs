@@ -7,12 +7,8 @@ using System.Resources;
 using EVTAVAN.ARC.Engine.BusinessObjects;
 using EVTAVAN.ARC.Engine.BusinessObjects.EmailXml;
 using System.Linq;
-using EVTAVAN.ARC.Engine.Routines;
 using System.Text.RegularExpressions;
-using EVTAVAN.ARC.Engine.BusinessObjects.XmlBindingBO;
 using System.Xml.Serialization;
-using FileDeCryptV2;
-using EVTAVAN.ARC.Engine.BusinessObjects.XmlTypes;
 
 namespace EVTAVAN.ARC.Engine
 {

@@ -7,7 +7,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using EVTAVAN.ARC.Engine.BusinessObjects;
 using EVTAVAN.ARC.Engine.BusinessObjects.EmailXml;
-using EVTAVAN.ARC.Engine.BusinessObjects.TransactionManager;
 using System.Resources;
 using EVTAVAN.ARC.Engine;
 using System.Data.SqlTypes;

@@ -16,10 +16,6 @@ namespace EVTAVAN.ARC.Engine
         #region Set Methods
 
         #region Public Methods
-        private static string EscapeLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         public static string SetFMSERNO(string parPlantID, string parClef1, string valClef1, string parClef2, string valClef2, string parClef3, string valClef3, string parUpd1, string valUpd1, string parUpd2, string valUpd2, string parUpd3, string valUpd3, string parUpd4, string valUpd4, string parUpd5, string valUpd5, string parUpd6, string valUpd6)
         {
             parPlantID = EscapeLiteral(parPlantID);

@@ -4,8 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Globalization;  
-using EVTAVAN.CPS;
-using EVTAVAN.SEC;
 
 namespace EVTAVAN.ARC.Engine
 {
@@ -265,16 +263,6 @@ namespace EVTAVAN.ARC.Engine
             return RsqlSsample;
         } 
 
-        /// <summary>
-        /// Double les apostrophes d'une valeur SQL
-        /// </summary>
-        /// <param name="parValue">Valeur</param>
-        /// <returns>Valeur protegee</returns>
-        private static string EscapeSqlValue(string parValue)
-        {
-            if (parValue == null) return null;
-            return parValue.Replace("'", "''");
-        }
         #endregion   
 
         /// <summary>

@@ -5,14 +5,6 @@ using System.Data.OleDb;
 using System.Globalization;
 
 using EVTAVAN;
-using EVTAVAN.Config;
-using EVTAVAN.Config.Server;
-using EVTAVAN.Config.Client;
-using EVTAVAN.Common;
-using EVTAVAN.Trace;
-using EVTAVAN.Cos;
-using EVTAVAN.ARC.Server.Bll.Services.IAP;
-using EVTAVAN.ARC.Server.Bll.Services.COS;
 
 namespace EVTAVAN.ARC.Engine
 {

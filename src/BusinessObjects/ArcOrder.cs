@@ -1,4 +1,3 @@
-using EVTAVAN.ARC.Engine.Constraints;
 using System;
 
 

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Windows;
 using EVTAVAN;
 using EVTAVAN.ARC.Engine.BusinessObjects;
-using EVTAVAN.ARC.Engine.Data.SqlClient.Reader;
 
 
 

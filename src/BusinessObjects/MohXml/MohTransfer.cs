@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using EVTAVAN.ARC.Engine.BusinessObjects.MohXml;
-using EVTAVAN.Framework.Utilities;
 
 namespace EVTAVAN.ARC.Engine.BusinessObjects.MohXml
 {

@@ -1,4 +1,3 @@
-using EVTAVAN.ARC.Engine.BusinessObjects.MohXml2013.KarreBarcode;
 using System.Text.RegularExpressions;
 
 namespace EVTAVAN.ARC.Engine.BusinessObjects.MohXml2013
