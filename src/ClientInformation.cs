@@ -6,7 +6,11 @@ using System.Data.SqlClient;
 
 namespace EVTAVAN.ARC.Engine
 {
-    public class ClientInformation : IClientInformation
+    /// <summary>
+    /// REST side of a client system. The subclass a caller gives builds the request and handles
+    /// the answer; SendClientRequestAsync sends it through the request handler.
+    /// </summary>
+    public abstract class ClientInformation : IClientInformation
     {
         private RestSharpRequestHandler _requestHandler;
         public SqlManager _mSQL;
@@ -92,6 +96,13 @@ namespace EVTAVAN.ARC.Engine
 
         public virtual void SendClientRequestAsync(int parIntRequestSize)
         {
+            RestSharpRequestHandler.ExecuteAsync(CreateClientRequestMessage(parIntRequestSize), this);
         }
+
+        public abstract void AsyncReqSuccessCallback(IRestResponse restResponse);
+
+        public abstract void AsyncReqFailCallback(string failMessage);
+
+        public abstract IRestRequest CreateClientRequestMessage(int parIntRequestSize);
     }
 }

@@ -51,10 +51,12 @@ namespace EVTAVAN.ARC.Engine
 
         public static void LogToFile(string processIdentifier, string message, LogMessageType messageType)
         {
+            AppendToLogFile(FormatMessage(processIdentifier, message, messageType));
         }
 
         public static void EmptyTodaysLogFile()
         {
+            EmptyLogFile();
         }
 
         /* Methods and attributes which support the class's functions */

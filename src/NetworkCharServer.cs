@@ -601,7 +601,7 @@ namespace EVTAVAN.ARC.Engine
 
                             if (String.IsNullOrEmpty(_UnitDefault))
                             {
-                                rNameTmp = "rN=\"" + (msg as ReaderUnitMsgTagRead).UnitName + "\" ";
+                                rNameTmp = " rU=\"" + (msg as ReaderUnitMsgTagRead).UnitName + "\" ";
                             }
                             else
                                 rNameTmp = String.Empty;
@@ -654,7 +654,7 @@ namespace EVTAVAN.ARC.Engine
 
                             if (String.IsNullOrEmpty(_UnitDefault))
                             {
-                                rNameTmp = "rN=\"" + (msg as ReaderUnitMsgEndRead).UnitName + "\" ";
+                                rNameTmp = " rU=\"" + (msg as ReaderUnitMsgEndRead).UnitName + "\" ";
                             }
 
                             test = System.Text.Encoding.ASCII.GetBytes("<msg><name type=\"r\" rN=\"" + msg.RFIDReaderName + "\"" + rNameTmp + " status=\"ack\">TR</name><nCnt>" + (msg as ReaderUnitMsgEndRead).Count + "</nCnt></msg>\\t");
@@ -669,7 +669,7 @@ namespace EVTAVAN.ARC.Engine
 
                             if (String.IsNullOrEmpty(_UnitDefault))
                             {
-                                rNameTmp = "rN=\"" + (msg as ReaderUnitMsgBase).UnitName + "\" ";
+                                rNameTmp = " rU=\"" + (msg as ReaderUnitMsgBase).UnitName + "\" ";
                             }
 
                             stringTmp = msg.Parameters.Read("errorread");

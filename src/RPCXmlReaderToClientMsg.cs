@@ -53,7 +53,7 @@ namespace EVTAVAN.ARC.Engine
         public RPCXmlReaderToClientMsg()
             : base()
         {
-            _Type = RPCMsgTypeEnum.XmlPLToClient;
+            _Type = RPCMsgTypeEnum.XmlReaderToClient;
         }
 
         /// <summary> Constructor for Remote Procedure Call Get... </summary>
@@ -61,7 +61,7 @@ namespace EVTAVAN.ARC.Engine
         public RPCXmlReaderToClientMsg(RPCTypeEnum rpcType, string clientName, XmlDocument data, string readerName)
             : base()
         {
-            _Type = RPCMsgTypeEnum.XmlPLToClient;
+            _Type = RPCMsgTypeEnum.XmlReaderToClient;
             _RPCType = rpcType;
             _DataAsString = SerializeXml(data);
             _ClientName = clientName;
@@ -75,7 +75,7 @@ namespace EVTAVAN.ARC.Engine
         public RPCXmlReaderToClientMsg(RPCTypeEnum rpcType, string clientName, XmlDocument data, string readerName, string moduleName)
             : base()
         {
-            _Type = RPCMsgTypeEnum.XmlPLToClient;
+            _Type = RPCMsgTypeEnum.XmlReaderToClient;
             _RPCType = rpcType;
             _DataAsString = SerializeXml(data);
             _ClientName = clientName;

@@ -120,11 +120,32 @@ namespace EVTAVAN.ARC.Engine.Utilities
             return Encrypt(originalStr, _CryptoKey);
         }
 
+        /// <summary>
+        /// Decrypts a string encrypted by EncryptNoKey.
+        /// </summary>
+        /// <param name="encryptedStr">The encrypted STR in Base64.</param>
+        /// <returns>The decrypted string.</returns>
+        public static string DecryptNoKey(string encryptedStr)
+        {
+            return Decrypt(encryptedStr, _CryptoKey);
+        }
+
         static byte[] savedIV = new byte[]
         {
             0xd3, 0x76, 0x07, 0x40, 0xe6, 0x6f, 0x7b, 0x0e, 0xd8, 0x99, 0x07, 0x11, 0xbc, 0x5a, 0x49, 0x05
         };
 
 
+    }
+
+    /// <summary>
+    /// Decrypts the strings written with CryptoString.EncryptNoKey (the vendor user file).
+    /// </summary>
+    public static class DeCryptoStringV2
+    {
+        public static string Decrypt(string encryptedStr)
+        {
+            return CryptoString.DecryptNoKey(encryptedStr);
+        }
     }
 }
