@@ -100,7 +100,7 @@ namespace EVTAVAN.ARC.Engine
             SqlCustParameter[5].SqlDbType = System.Data.SqlDbType.NVarChar;
             // The print XML goes in as NVarChar with a declared size of 4000 characters.
             SqlCustParameter[5].Size = 4000;
-            SqlCustParameter[5].Value = XMLToPrint.Replace("'", "''");
+            SqlCustParameter[5].Value = XMLToPrint;
             SqlCustParameter[6] = new System.Data.SqlClient.SqlParameter();
             SqlCustParameter[6].ParameterName = "@CREDAT";
             SqlCustParameter[6].SqlDbType = System.Data.SqlDbType.DateTime;
