@@ -92,7 +92,7 @@ namespace EVTAVAN.ARC.Engine
 
             CryptoStream StreamCrypter = new CryptoStream(MemStrim, RijndaelAlg.CreateDecryptor(KeyBytes, IVBytes), CryptoStreamMode.Read);
 
-            byte[] TempoResult = new byte[100];
+            byte[] TempoResult = new byte[Original.Length];
             StreamCrypter.Read(TempoResult, 0, TempoResult.Length);
 
             StreamCrypter.Close();

@@ -184,7 +184,7 @@ namespace EVTAVAN.ARC.Engine
                         if (compResult <= 0)
                             timestamp = destination.timestamp;
                         _MessageList.AddRange( destination._MessageList );
-                        _MessageList.Sort();
+                        _MessageList.Sort((a, b) => DateTime.Compare(a.TimeStamp, b.TimeStamp));
                     }
                 }
                 catch { }

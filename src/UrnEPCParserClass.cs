@@ -44,10 +44,10 @@ namespace EVTAVAN.ARC.Engine
                 if (ProdId.Length == 13)
                     ProdId = BaseRoutine.AddGS1CheckDigit(ProdId);
 
-                // Application identifier 01 precedes the product digits and 21 precedes the
-                // serial.
-                BarcodeContent = string.Format("01{0}{1}{2}21{3}", Ext_IndDigit, CompanyPrefix, itemreference, SerNo);
-                TransformEpc = string.Format("(01){0}{1}{2}(21){3}", Ext_IndDigit, CompanyPrefix, itemreference, SerNo);
+                // Application identifier 01 precedes the product digits (with their check digit)
+                // and 21 precedes the serial.
+                BarcodeContent = string.Format("01{0}21{1}", ProdId, SerNo);
+                TransformEpc = string.Format("(01){0}(21){1}", ProdId, SerNo);
             }
             else if (UrnTyp.Contains("sscc"))
             {
@@ -56,10 +56,13 @@ namespace EVTAVAN.ARC.Engine
                 SerNo = parts[1].Substring(1);
                 ItemType = "SSCC";
 
-                // Application identifier 00 precedes the extension digit, the company prefix and
-                // the serial reference.
-                BarcodeContent = string.Format("00{0}{1}{2}", Ext_IndDigit, CompanyPrefix, SerNo);
-                TransformEpc = string.Format("(00){0}{1}{2}", Ext_IndDigit, CompanyPrefix, SerNo);
+                // Application identifier 00 precedes the extension digit, the company prefix, the
+                // serial reference and, for the usual 17 digits, the check digit the URN leaves out.
+                string sscc = string.Format("{0}{1}{2}", Ext_IndDigit, CompanyPrefix, SerNo);
+                if (sscc.Length == 17)
+                    sscc = BaseRoutine.AddGS1CheckDigit(sscc);
+                BarcodeContent = "00" + sscc;
+                TransformEpc = "(00)" + sscc;
                 ProdId = "";
             }
         }

@@ -625,9 +625,10 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
                     continue;
                 }
 
-                // A single child with a different box product makes this carrier mixed, so its box
-                // product is cleared and null is returned.
-                if (!carrierBoxProduct.IsSameBoxProductAs(carrier.BoxProduct))
+                // A single child with a different box product, or a mixed first child (no box
+                // product), makes this carrier mixed, so its box product is cleared and null is
+                // returned.
+                if (carrierBoxProduct == null || !carrierBoxProduct.IsSameBoxProductAs(carrier.BoxProduct))
                 {
                     BoxProduct = null;
                     return null;
