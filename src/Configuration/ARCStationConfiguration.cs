@@ -332,6 +332,7 @@ namespace EVTAVAN.ARC.Engine.Configuration
                                         foreach (string subItem in client.Subscriptions[oldFullName].SubItems)
                                             client.Subscriptions.AddSubItem(newName, subItem);
                                     }
+                                    client.Subscriptions.RemoveItem(oldFullName);
                                 }
                             }
                         }
@@ -362,7 +363,7 @@ namespace EVTAVAN.ARC.Engine.Configuration
                     FireOnPluginChildsChanged(plugin);
 
                     //IO-Bindings
-                    foreach (string bindingName in _Devices.IOBindings.Keys)
+                    foreach (string bindingName in new System.Collections.Generic.List<string>(_Devices.IOBindings.Keys))
                     {
                         // Keys are compared with oldName while port names are compared with
                         // oldFullName. The two are equal only because IO devices are registered
@@ -370,10 +371,6 @@ namespace EVTAVAN.ARC.Engine.Configuration
                         if (ConfigurablePlugin.GetIODeviceName(bindingName) == oldName)
                         {
                             IOBinding binding = _Devices.IOBindings[bindingName];
-                            // The dictionary is modified while its Keys collection is being
-                            // enumerated. Dictionary enumeration throws once the collection
-                            // changes, so renaming a device that has a bound port stops at this
-                            // point.
                             _Devices.IOBindings.Remove(bindingName);
                             string newBindingName = ConfigurablePlugin.UpdateIODeviceName(bindingName, newName);
                             _Devices.IOBindings.Add(newBindingName, binding);

@@ -19,5 +19,17 @@ namespace EVTAVAN.ARC.Engine.Configuration.DeviceControls
         {
            
         }
+
+        public override void ProcessMessage(SubscribaleDeviceMsg msg)
+        {
+            base.ProcessMessage(msg);
+            PublishMessage(msg);
+        }
+
+        public override void ProcessCommand(ClientCmdBase cmd)
+        {
+            base.ProcessCommand(cmd);
+            PublishCommand(cmd);
+        }
     }
 }

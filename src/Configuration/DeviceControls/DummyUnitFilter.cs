@@ -26,5 +26,11 @@ namespace EVTAVAN.ARC.Engine.Configuration.DeviceControls
         {
         }
 
+        public override void ProcessMessage(ReaderUnitMsgBase msg)
+        {
+            base.ProcessMessage(msg);
+            PublishMessage(msg);
+        }
+
     }
 }
