@@ -278,8 +278,10 @@ namespace EVTAVAN.ARC.Engine
             if (string.IsNullOrEmpty( Thread.CurrentThread.Name ))
                 Thread.CurrentThread.Name = "Network Server Connection Handler";
 
-            // Signal the main thread to continue.
-            _EventAcceptDone.Set( );
+            // Signal the main thread to continue. The pending accept also completes when the
+            // server stops, and by then Dispose may have closed the event.
+            try { _EventAcceptDone.Set( ); }
+            catch (ObjectDisposedException) { return; }
 
             Socket listener = ar.AsyncState as Socket;
 
