@@ -275,6 +275,7 @@ namespace EVTAVAN.ARC.Engine
                     _s.Connect(_IP, Int32.Parse(_IPPort));
                     if (_s.Connected == true)
                     {
+                        _Connected = true;
                         _s.BeginReceive(_ReceiveBuffer, 0, _ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), null);
                         // Reset, because the previous pass ended with exitConnect false.
                         exitConnect = true;
@@ -325,6 +326,7 @@ namespace EVTAVAN.ARC.Engine
                     try
                     {
                         _TryConnected = false;
+                        _Connected = false;
                         // Sends "2" and waits 1 s before closing while the link is still up.
                         if (_s.Connected && !_continious)
                         {

@@ -244,7 +244,6 @@ namespace EVTAVAN.ARC.Engine
                 _th = null;
             }
 
-            if (_typeCam == TypeCam.Cognex_IS5605)
             {
                 if (_th2 != null)
                 {
@@ -611,6 +610,8 @@ namespace EVTAVAN.ARC.Engine
                 {
                     if (_typeCam == TypeCam.Datalogic_M400)
                     {
+                        // Frames after the first in one chunk keep their STX.
+                        receivestring = receivestring.TrimStart((char)2);
                         // In one-shot mode, each decoded line is followed by "2", a 100 ms pause,
                         // then "1" on the data port. These are the last two commands of the
                         // connect sequence.
@@ -924,6 +925,7 @@ namespace EVTAVAN.ARC.Engine
 
                     if (_socket.Connected == true)
                     {
+                        _Connected = true;
                         // Dès qu'un envoi du serveur est en cours de reception on déclenche l'event receive callback                        
                         _socket.BeginReceive(_ReceiveBuffer, 0, _ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), null);
 
@@ -975,8 +977,8 @@ namespace EVTAVAN.ARC.Engine
                         _Connected = false;
                         OnM400Read(this, CameraMsgTypeEnum.Message, " Erreur Connexion " + ex.Message);
                         // StopDevice sets _eventStop, so the WaitOne below returns at once and the
-                        // loop ends; after a connection error this worker does not retry. For
-                        // Cognex, StopDevice also signals WorkerThread2.
+                        // loop ends; after a connection error this worker does not retry.
+                        // StopDevice also signals WorkerThread2.
                         StopDevice();
                         if (_eventStop.WaitOne(5000, false))
                         {
@@ -994,6 +996,7 @@ namespace EVTAVAN.ARC.Engine
                     try
                     {
                         _TryConnected = false;
+                        _Connected = false;
                         try
                         {
                             // Envoi Stop Read                            
@@ -1094,9 +1097,8 @@ namespace EVTAVAN.ARC.Engine
                     try
                     {
                         OnM400Read(this, CameraMsgTypeEnum.Message, " Erreur Connexion " + ex.Message);
-                        // StopDevice also stops WorkerThread. For Cognex it sets _eventStop2, so
-                        // this worker ends too. For M400, _eventStop2 stays unset, so after 5 s
-                        // the loop reconnects.
+                        // StopDevice also stops WorkerThread. It sets _eventStop2, so this
+                        // worker ends too.
                         StopDevice();
                         if (_eventStop2.WaitOne(5000, false))
                         {
