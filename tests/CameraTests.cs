@@ -45,12 +45,12 @@ namespace EVTAVAN.ARC.Engine.Tests
                     // Two frames in one write: each frame is STX, codes joined by ';', CR LF.
                     Send(stream, "\x02" + "CODE1;CODE2\r\n\x02" + "CODE3\r\n");
                     Assert.True(threeReads.Wait(5000));
-                    Assert.Equal(new[] { "CODE1", "CODE2", "CODE3" }, reads);
                     Assert.True(connectedWhenAnnounced);
 
                     cam.StopDevice();
                     // "21" after each frame, then "2" when the link closes.
                     Assert.Equal("121" + "2121" + "2", "121" + ReadAsciiToEnd(stream));
+                    Assert.Equal(new[] { "CODE1", "CODE2", "CODE3" }, reads);
                     Assert.True(stopped.Wait(5000));
                     Assert.False(cam.Connected);
                     // A refused image link (port 51237) retries 5 s later unless it was stopped.
@@ -89,11 +89,11 @@ namespace EVTAVAN.ARC.Engine.Tests
                     NetworkStream stream = peer.GetStream();
                     Send(stream, "ABC\r\nABC\r\nXYZ\r\n");
                     Assert.True(twoReads.Wait(5000));
-                    Assert.Equal(new[] { "ABC", "XYZ" }, reads);
                     Assert.True(connectedWhenAnnounced);
 
                     cam.StopDevice();
                     Assert.Equal("", ReadAsciiToEnd(stream));
+                    Assert.Equal(new[] { "ABC", "XYZ" }, reads);
                     Assert.True(stopped.Wait(5000));
                     Assert.False(cam.Connected);
                 }

@@ -99,33 +99,52 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void StringBufferTellsScannerInputFromKeyboardInputByTheBarCodeReaderConfig()
         {
-            // The config is read once, from the working folder, when StringBuffer is first used.
+            // StringBuffer reads BarCodeReader.Config from the working folder once per domain, when
+            // first used; the plug-in scan builds one too, so the keys are typed in a fresh domain.
             string folder = Path.Combine(Path.GetTempPath(), "b10scan" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "BarCodeReader.Config"),
                 "<BarCodeReader><Scanner name=\"Hash\" active=\"true\" multiple=\"true\">35 35</Scanner></BarCodeReader>");
+            AppDomain domain = AppDomain.CreateDomain("b10scan", null, AppDomain.CurrentDomain.SetupInformation);
+            string[] seen;
+            try
+            {
+                domain.SetData("folder", folder);
+                domain.DoCallBack(TypeKeysInConfigFolder);
+                seen = (string[])domain.GetData("seen");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Directory.Delete(folder, true);
+            }
+
+            // Scanned "012##AB" + Enter (the scanner separates fields with "##", key code 35),
+            // pasted Ctrl+V, typed "A.B".
+            Assert.Equal(new[] { "scanner", "012]AB", "keyboard", "keyboard", "A" + (char)Keys.OemPeriod + "B" }, seen);
+        }
+
+        private static void TypeKeysInConfigFolder()
+        {
             string previous = Environment.CurrentDirectory;
             try
             {
-                Environment.CurrentDirectory = folder;
+                Environment.CurrentDirectory = (string)AppDomain.CurrentDomain.GetData("folder");
                 RuntimeHelpers.RunClassConstructor(typeof(StringBuffer).TypeHandle);
             }
             finally
             {
                 Environment.CurrentDirectory = previous;
-                Directory.Delete(folder, true);
             }
-
-            // A scanner that separates fields with "##" (key code 35).
             StringBuffer scanned = Type(Keys.D0, Keys.D1, Keys.D2, (Keys)35, (Keys)35, Keys.A, Keys.B, Keys.Return);
             StringBuffer pasted = Type(Keys.ControlKey, Keys.V);
             StringBuffer typed = Type(Keys.A, Keys.OemPeriod, Keys.B);
+            AppDomain.CurrentDomain.SetData("seen", new[] { Source(scanned), scanned.ToString(), Source(pasted), Source(typed), (string)typed });
+        }
 
-            Assert.True(scanned.IsFromHardwareScanner);
-            Assert.Equal("012]AB", scanned.ToString());
-            Assert.False(pasted.IsFromHardwareScanner);
-            Assert.False(typed.IsFromHardwareScanner);
-            Assert.Equal("A" + (char)Keys.OemPeriod + "B", (string)typed);
+        private static string Source(StringBuffer buffer)
+        {
+            return buffer.IsFromHardwareScanner ? "scanner" : "keyboard";
         }
 
         [Fact]
