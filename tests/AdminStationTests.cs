@@ -64,7 +64,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void WithoutWatchdogTheStationReportsItCannotConnectToIt()
         {
-            ARCStation station = NewStation(FreePort(), FreePort(), 3000);
+            ARCStation station = NewStation(Loopback.FreePort(), Loopback.FreePort(), 3000);
             string text = null;
             // The station gives up on the watchdog connection after its own 10 s timeout.
             station.AddOnStationStateModifiedEventHandler((s, e) =>
@@ -152,7 +152,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         static ARCStationConfiguration StationConfig(out string xml)
         {
             xml = "<Config xmlns=\"http://EVTAVAN.ARC.Engine.Config\"><AppSettings>"
-                + "<Key name=\"ID\">" + Guid.NewGuid() + "</Key><Key name=\"MonitoringPort\">" + FreePort() + "</Key></AppSettings>"
+                + "<Key name=\"ID\">" + Guid.NewGuid() + "</Key><Key name=\"MonitoringPort\">" + Loopback.FreePort() + "</Key></AppSettings>"
                 + "<RFIDReaders><RFIDReader name=\"R1\" displayName=\"Reader 1\" assembly=\"" + typeof(ARCStation).Assembly.Location
                 + "\" type=\"EVTAVAN.ARC.Engine.Configuration.DeviceControls.DummyReader\">"
                 + "<ReaderUnit name=\"U1\" displayName=\"Unit 1\" IOType=\"None\"><NoIO param1=\"\" param2=\"\"/></ReaderUnit>"
@@ -201,17 +201,9 @@ namespace EVTAVAN.ARC.Engine.Tests
                 if (cmd is ConfigCmdSetConfiguration && answersConfigCommands)
                     return new ConfigMsgSetConfigurationResponse(true, "set " + ((ConfigCmdSetConfiguration)cmd).Configuration);
                 return null;
-            }, FreePort());
+            }, Loopback.FreePort());
         }
 
-        static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         static void Until(Func<bool> condition, int seconds)
         {

@@ -38,19 +38,11 @@ namespace EVTAVAN.ARC.Engine.Tests
             }
         }
 
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         [Fact]
         public void SendClientRequestAsyncHandsTheBodyToTheSuccessCallback()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             HttpListener server = new HttpListener();
             server.Prefixes.Add("http://127.0.0.1:" + port + "/");
             server.Start();
@@ -88,7 +80,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void SendClientRequestAsyncToARefusedPortReachesTheFailCallback()
         {
-            ItemClient client = new ItemClient(new RestSharpConnectionModel { Url = "http://127.0.0.1:" + FreePort(), Timeout = 5000 });
+            ItemClient client = new ItemClient(new RestSharpConnectionModel { Url = "http://127.0.0.1:" + Loopback.FreePort(), Timeout = 5000 });
 
             client.SendClientRequestAsync(1);
 

@@ -150,10 +150,7 @@ namespace EVTAVAN.ARC.Engine.Tests
             public Station(Func<RPCMsgBase, RPCMsgBase> reply)
             {
                 _reply = reply;
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                Port = Loopback.FreePort();
                 Server = reply == null ? new NetworkServer(Port, false) : new NetworkServer(Port, false, this);
                 Server.OnNetworkObjectReceived += (s, e) =>
                 {

@@ -79,7 +79,7 @@ namespace EVTAVAN.ARC.Engine.Tests
 
             object received = null;
             ManualResetEvent arrived = new ManualResetEvent(false);
-            int port = FreePort();
+            int port = Loopback.FreePort();
             NetworkServer server = new NetworkServer(port, false);
             NetworkClient client = new NetworkClient();
             server.OnNetworkObjectReceived += (s, e) => { received = e.Obj; arrived.Set(); };
@@ -115,7 +115,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void AFrameNotInTheFormatIsAnsweredWithANakAndTheNextGoodFrameWithAnAck()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             NetworkServer server = new NetworkServer(port, false);
             TcpClient peer = new TcpClient();
             try
@@ -148,14 +148,6 @@ namespace EVTAVAN.ARC.Engine.Tests
             }
         }
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         private static bool WaitFor(Func<bool> condition)
         {

@@ -13,7 +13,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public async Task SendToSapPostsTheObservationAndReturnsTheAnswer()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             string url = "http://127.0.0.1:" + port + "/sap/autoid/";
             ReaderUnitMsgTagRead msg = new ReaderUnitMsgTagRead("3034257BF7194E4000000001||E2003412", "Reader1", "Unit1", "DOOR-07", "OBSERVE");
             using (HttpListener server = new HttpListener())
@@ -45,7 +45,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         public void SendToSapAnswersKOWhenTheEndpointRefuses()
         {
             ReaderUnitMsgTagRead msg = new ReaderUnitMsgTagRead("E2003412", "Reader1", "Unit1", "DOOR-07", "OBSERVE");
-            string url = "http://127.0.0.1:" + FreePort() + "/sap/autoid/";
+            string url = "http://127.0.0.1:" + Loopback.FreePort() + "/sap/autoid/";
 
             Assert.Equal("KO", BaseRoutine.send_to_sap(msg.TagID, msg, "ARCSTATION1", url, "POST"));
         }
@@ -56,13 +56,5 @@ namespace EVTAVAN.ARC.Engine.Tests
             return await task;
         }
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
     }
 }

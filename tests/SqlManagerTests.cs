@@ -35,11 +35,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         /// <summary>A connection string to 127.0.0.1 on a port nothing listens on.</summary>
         private static string UnreachableServer()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return "Data Source=127.0.0.1," + port + ";Initial Catalog=ARC;User ID=arc;Password=arc;Connect Timeout=3;Pooling=false";
+            return "Data Source=127.0.0.1," + Loopback.FreePort() + ";Initial Catalog=ARC;User ID=arc;Password=arc;Connect Timeout=3;Pooling=false";
         }
 
         // Work orders: the order-creation procedure gets its row as SQL text built from the

@@ -21,7 +21,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void DrawMonitor1And2DrawTheStationStateAndDeviceStatesSentByTheWatchdog()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             NetworkServer watchdog = new NetworkServer(port, true);
             watchdog.OnNetworkObjectReceived += (s, e) => Answer(watchdog, e);
             watchdog.Start();
@@ -145,13 +145,5 @@ namespace EVTAVAN.ARC.Engine.Tests
             return false;
         }
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
     }
 }

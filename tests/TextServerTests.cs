@@ -17,7 +17,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void TerminalGetsGreetedStartsAReadAndReceivesTheTagsAsText()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             var server = new NetworkCharServer(port, false, null, false);
             var commands = new List<object>();
             server.OnNetworkObjectReceived += (s, e) => { lock (commands) commands.Add(e.Obj); };
@@ -47,7 +47,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [InlineData("<name type=\"c\" rN=\"R1\" rU=\"U2\">TDW</name><Data>ABCD</Data>", "ReaderUnitCmdStartWrite R1/U2 ABCD 4")]
         public void TerminalFramesSplitOverTwoPacketsBecomeReaderCommands(string body, string expected)
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             var server = new NetworkCharServer(port, false, null, false);
             var commands = new List<object>();
             server.OnNetworkObjectReceived += (s, e) => { lock (commands) commands.Add(e.Obj); };
@@ -75,7 +75,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void LineServerHandsOnTheLineWithoutItsTagsAndSendsTextBack()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             var server = new NetworkTCPServer(port, false, null, false, false, "\u0002", "\u0003");
             var lines = new List<string>();
             server.OnNetworkMsgReceived += (s, line) => { lock (lines) lines.Add(line); };
@@ -94,14 +94,6 @@ namespace EVTAVAN.ARC.Engine.Tests
             finally { server.Stop(); server.Dispose(); }
         }
 
-        static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         static T WaitFor<T>(System.Collections.IList received) where T : class
         {
