@@ -289,10 +289,11 @@ namespace EVTAVAN.ARC.Engine
                     {
                         total = ((Convert.ToInt32(ToTell.Substring(0, 2), CultureInfo.InvariantCulture) + 1) * 10) - total;
                     }
-                    else
+                    else if (total > 9)
                     {
                         total = ((Convert.ToInt32(ToTell.Substring(0, 1), CultureInfo.InvariantCulture) + 1) * 10) - total;
                     }
+                    else total = 10 - total;
                 }
                 GS1code = GS1code + Convert.ToString(total, CultureInfo.InvariantCulture);
             }
@@ -1182,7 +1183,7 @@ namespace EVTAVAN.ARC.Engine
                 }
                 Txt_xml = Txt_xml + " <pmlcore:Data> <pmlcore:XML> <ReaderID>" + sap_reader_id + "</ReaderID> </pmlcore:XML> </pmlcore:Data>\r\n";
                 Txt_xml += " </pmlcore:Observation> </pmlcore:Sensor>";
-                request.ContentLength = Txt_xml.Length;
+                request.ContentLength = Encoding.UTF8.GetByteCount(Txt_xml);
                 myWriter = new StreamWriter(request.GetRequestStream());
                 myWriter.Write(Txt_xml);
                 myWriter.Close();

@@ -245,7 +245,10 @@ namespace EVTAVAN.ARC.Engine
         {
 
             Boolean listening = true;
-            _EventAcceptDone.Set();
+            // The pending accept also completes when the server stops, and by then Dispose may
+            // have closed the event.
+            try { _EventAcceptDone.Set(); }
+            catch (ObjectDisposedException) { return; }
 
             Socket listener;
             Socket handler = ar.AsyncState as Socket;

@@ -200,7 +200,10 @@ namespace EVTAVAN.ARC.Engine
 
 		protected void ClientConnectionHandler(IAsyncResult ar) {
 			bool acceptLoop = true;
-			_EventAcceptDone.Set();
+			// The pending accept also completes when the server stops, and by then Dispose may
+			// have closed the event.
+			try { _EventAcceptDone.Set(); }
+			catch (ObjectDisposedException) { return; }
 
 			Socket listener, handler = null;
 

@@ -220,6 +220,7 @@ namespace EVTAVAN.ARC.Engine
             _MessageThread = new Thread(new ThreadStart(MessageProcessor));
             _MessageThread.Name = "RFID Reader Message processor thread. \"" + _Name + "\"";
             _MessageThread.Start();
+            _DeviceState = DeviceStateEnum.On;
             foreach (ReaderUnitBase unit in _Units.Values)
                 unit.StartUnit();
         }
@@ -237,6 +238,7 @@ namespace EVTAVAN.ARC.Engine
                 _MessageThread.Join(1000);
                 _MessageThread = null;
             }
+            _DeviceState = DeviceStateEnum.Off;
         }
         #endregion
 

@@ -66,6 +66,31 @@ namespace EVTAVAN.ARC.Engine.Tests
         }
 
         [Fact]
+        public void TopHomogeneousCarriersOfAShipmentSplitAMixedPalletIntoItsHomogeneousCases()
+        {
+            List<CarrierBO> rows = Carriers(
+                Row(1, null, "4", "", "SHIP1"),
+                Row(2, 1, "43", "", "PALA"),
+                Row(3, 2, "432", "", "CASEA1"),
+                Row(4, 3, "4320", "LOTA1", "S1"),
+                Row(5, 3, "4320", "LOTA1", "S2"),
+                Row(6, 3, "4320", "LOTA1", "S3"),
+                Row(7, 2, "432", "", "CASEA2"),
+                Row(8, 7, "4320", "LOTA1", "S4"),
+                Row(9, 7, "4320", "LOTA1", "S5"),
+                Row(10, 1, "43", "", "PALB"),
+                Row(11, 10, "432", "", "CASEB1"),
+                Row(12, 11, "4320", "LOTA1", "S6"),
+                Row(13, 11, "4320", "LOTA1", "S7"),
+                Row(14, 10, "432", "", "CASEB2"),
+                Row(15, 14, "4320", "LOTB2", "S8"));
+            rows[0].BuildParentalLinks(rows, true);
+            rows[0].CheckAndFixHomogeneity();
+
+            Assert.Equal(new[] { rows[1], rows[10], rows[13] }, rows[0].GetTopHomogeneousCarriers(false));
+        }
+
+        [Fact]
         public void CaseWithoutBoxesStopsTheCheckAsAnOrphan()
         {
             List<CarrierBO> rows = Carriers(

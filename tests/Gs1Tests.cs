@@ -45,6 +45,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [InlineData("4006381333931", true)]
         [InlineData("106141411234567897", true)]
         [InlineData("106141411234567891", false)]
+        [InlineData("00000000000017", true)]
         public void CheckGS1CheckDigitAcceptsOnlyTheRightMod10Digit(string code, bool valid)
         {
             Assert.Equal(valid, BaseRoutine.CheckGSICheckDigit(code));

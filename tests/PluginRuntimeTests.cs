@@ -111,7 +111,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         }
 
         [Fact]
-        public void AReaderUnitTagReadPassesItsFilterToTheReaderAndIsCountedAsData()
+        public void AStartedReaderIsOnAndPassesAUnitTagReadThroughItsFilterAndIsCountedAsData()
         {
             ARCStationConfiguration config = StationConfigurationTests.Load(true);
             RFIDReaderBase reader = config.Devices.Readers["R1"];
@@ -121,12 +121,15 @@ namespace EVTAVAN.ARC.Engine.Tests
             reader.StartDevice();
             try
             {
+                Assert.Equal(DeviceStateEnum.On, reader.DeviceState);
                 reader.Units["U1"].FireReaderUnitMsg(new ReaderUnitMsgTagRead("E200", "R1", "U1", "", ""));
 
                 RFIDReaderMsgBase msg;
                 Assert.True(messages.TryTake(out msg, 5000), "no message");
                 Assert.Equal("E200", Assert.IsType<ReaderUnitMsgTagRead>(msg).TagID);
                 Assert.Equal(1, unitState.EventQuantityData.Value);
+                reader.StopDevice();
+                Assert.Equal(DeviceStateEnum.Off, reader.DeviceState);
             }
             finally
             {

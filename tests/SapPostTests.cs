@@ -11,11 +11,11 @@ namespace EVTAVAN.ARC.Engine.Tests
     public class SapPostTests
     {
         [Fact]
-        public async Task SendToSapPostsTheObservationAndReturnsTheAnswer()
+        public async Task SendToSapPostsTheWholeObservationAndReturnsTheAnswer()
         {
             int port = Loopback.FreePort();
             string url = "http://127.0.0.1:" + port + "/sap/autoid/";
-            ReaderUnitMsgTagRead msg = new ReaderUnitMsgTagRead("3034257BF7194E4000000001||E2003412", "Reader1", "Unit1", "DOOR-07", "OBSERVE");
+            ReaderUnitMsgTagRead msg = new ReaderUnitMsgTagRead("3034257BF7194E4000000001||E2003412", "Reader1", "Unit1", "QUAI-SÜD", "OBSERVE");
             using (HttpListener server = new HttpListener())
             {
                 server.Prefixes.Add(url);
@@ -37,7 +37,8 @@ namespace EVTAVAN.ARC.Engine.Tests
                 Assert.Contains("<pmluid:ID schemeID=\"EPC_1.30\">3034257BF7194E4000000001</pmluid:ID>", body);
                 Assert.Contains("<pmluid:ID schemeID=\"EPC_1.27\">E2003412</pmluid:ID>", body);
                 Assert.Equal(2, body.Split(new[] { "<pmlcore:Tag>" }, StringSplitOptions.None).Length - 1);
-                Assert.Contains("<ReaderID>DOOR-07</ReaderID>", body);
+                // A non-ASCII reader id is posted whole: the length sent is the UTF-8 byte count.
+                Assert.EndsWith("<ReaderID>QUAI-SÜD</ReaderID> </pmlcore:XML> </pmlcore:Data>\r\n </pmlcore:Observation> </pmlcore:Sensor>", body);
             }
         }
 

@@ -10,7 +10,8 @@ namespace EVTAVAN.ARC.Engine.Tests
     {
         // One plug-in of every kind, all Dummy* classes of the engine: an IO device with two
         // ports, a reader whose unit U1 has a filter and starts/stops on those ports, a production
-        // line with a module and a client with a filter subscribed to R1\U1 and to PL1.
+        // line with a module and a client with a filter subscribed to R1\U1, to R1, to PL1 and to
+        // PL1\M1.
         internal const string Xml = @"<Config xmlns='http://EVTAVAN.ARC.Engine.Config'>
  <AppSettings><Key name='ID'>6d3f0c52-2f4e-4f7e-9a51-7d1c2b3a4e5f</Key><Key name='MonitoringPort'>12499</Key></AppSettings>
  <IODevices><IODevice name='IO1' assembly='$A' type='$T.DummyIODevice'>
@@ -21,7 +22,8 @@ namespace EVTAVAN.ARC.Engine.Tests
   <ReaderUnit name='U2' IOType='None'><NoIO/></ReaderUnit></RFIDReader></RFIDReaders>
  <ProdLines><ProdLine name='PL1' assembly='$A' type='$T.DummyProductionLine'><Module name='M1' type='DummyModule'/></ProdLine></ProdLines>
  <Clients><Client name='C1' assembly='$A' type='$T.$CLIENT' monitored='True'><ClientFilter name='CF1' assembly='$A' type='$T.DummyClientFilter'/>
-  <Subscription item='R1' subItem='U1'/><Subscription item='PL1' subscribeItem='True'/></Client></Clients>
+  <Subscription item='R1' subItem='U1'/><Subscription item='R1' subscribeItem='True'/>
+  <Subscription item='PL1' subscribeItem='True'/><Subscription item='PL1' subItem='M1'/></Client></Clients>
 </Config>";
 
         internal static string StationXml(string port1 = @"IO1\In1", string clientType = "DummyClient")
@@ -88,12 +90,13 @@ namespace EVTAVAN.ARC.Engine.Tests
         }
 
         [Fact]
-        public void RenamingTheIODeviceAndTheReaderKeepsBindingsAndSubscriptions()
+        public void RenamingTheIODeviceTheReaderAndTheLineKeepsBindingsAndSubscriptions()
         {
             ARCStationConfiguration config = Load(false);
 
             config.ChangePluginName(config.Devices["IO1"], "IO2");
             config.ChangePluginName(config.Devices["R1"], "R2");
+            config.ChangePluginName(config.Devices["PL1"], "PL2");
 
             ReaderIOConfiguration binding = Assert.Single(config.Devices.IOBindings[@"IO2\In1"]);
             Assert.Same(binding, Assert.Single(config.Devices.IOBindings[@"IO2\In2"]));
@@ -103,9 +106,33 @@ namespace EVTAVAN.ARC.Engine.Tests
             Assert.Equal(@"R2\U1", binding.ReaderUnitFullName);
             Assert.True(config.Devices.Contains(@"R2\U1\F1"));
             Assert.True(config.Devices.Clients["C1"].Subscriptions.Exist("R2", "U1"));
-            // The edited configuration, as saved, loads again.
+            // The edited configuration, as saved, loads again with the item and sub-item
+            // subscriptions under the new names only.
             Assert.Contains(@"IOPort=""IO2\In2""", config.GetXml());
-            Load(false, config.GetXml());
+            ClientSubscriptions subscriptions = Load(false, config.GetXml()).Devices.Clients["C1"].Subscriptions;
+            Assert.True(subscriptions.Exist("R2", null) && subscriptions.Exist("R2", "U1"));
+            Assert.True(subscriptions.Exist("PL2", null) && subscriptions.Exist("PL2", "M1"));
+            Assert.False(subscriptions.Contains("R1") || subscriptions.Contains("PL1"));
+        }
+
+        [Fact]
+        public void RetypingTheReaderAndTheClientKeepsChildrenAndTriggersThroughARename()
+        {
+            ARCStationConfiguration config = Load(false);
+            string[] paths = config.Devices["R1"].Context.PluginsSearchPathList;
+
+            config.ChangePluginType(config.Devices["R1"], config.Devices["R1"].GetPluginInfo(), paths);
+            config.ChangePluginType(config.Devices["C1"], config.Devices["C1"].GetPluginInfo(), paths);
+            config.ChangePluginName(config.Devices["R1"], "R3");
+            config.ChangePluginName(config.Devices["C1"], "C3");
+
+            foreach (string name in new[] { @"R1\U1", @"R1\U1\F1", @"C1\CF1" })
+                Assert.False(config.Devices.Contains(name), name);
+            ARCDevices reloaded = Load(false, config.GetXml()).Devices;
+            foreach (string name in new[] { @"R3\U1", @"R3\U1\F1", @"C3\CF1" })
+                Assert.True(config.Devices.Contains(name) && reloaded.Contains(name), name);
+            Assert.Equal(@"R3\U1", Assert.Single(reloaded.IOBindings[@"IO1\In2"]).ReaderUnitFullName);
+            Assert.True(reloaded.Clients["C3"].Subscriptions.Exist("R3", "U1"));
         }
 
         [Theory]

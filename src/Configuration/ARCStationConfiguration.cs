@@ -226,17 +226,16 @@ namespace EVTAVAN.ARC.Engine.Configuration
                                 if (client.Subscriptions.Contains(oldFullName))
                                 {
                                     // A new item is created under the new name and gets the old
-                                    // item's flags and sub-items. The entry under oldFullName is
-                                    // not removed here.
+                                    // item's flags and sub-items; the old entry is then removed.
                                     client.Subscriptions.AddItem(newName);
-                                    // Only SubscribeAll is carried over; SubscribeItem is not set
-                                    // on the new item.
                                     client.Subscriptions[newName].SubscribeAll = client.Subscriptions[oldFullName].SubscribeAll;
+                                    client.Subscriptions[newName].SubscribeItem = client.Subscriptions[oldFullName].SubscribeItem;
                                     if (!client.Subscriptions[newName].SubscribeAll)
                                     {
                                         foreach (string subItem in client.Subscriptions[oldFullName].SubItems)
                                             client.Subscriptions.AddSubItem(newName, subItem);
                                     }
+                                    client.Subscriptions.RemoveItem(oldFullName);
                                 }
                             }
                         }
@@ -327,6 +326,7 @@ namespace EVTAVAN.ARC.Engine.Configuration
                                 {
                                     client.Subscriptions.AddItem(newName);
                                     client.Subscriptions[newName].SubscribeAll = client.Subscriptions[oldFullName].SubscribeAll;
+                                    client.Subscriptions[newName].SubscribeItem = client.Subscriptions[oldFullName].SubscribeItem;
                                     if (!client.Subscriptions[newName].SubscribeAll)
                                     {
                                         foreach (string subItem in client.Subscriptions[oldFullName].SubItems)
@@ -514,13 +514,14 @@ namespace EVTAVAN.ARC.Engine.Configuration
                     {
                         var newUnit = newReader.CreateUnit();
                         newUnit.SetContext(plugin.Context);
-                        // The parent passed here is oldReader rather than newReader. The full
-                        // names come out the same because the two readers share a name.
-                        newUnit.InitializePlugin(unit.Name, unit.DisplayName, oldReader, Devices.DeviceStateListSync);
-                        // The existing FilterList is handed to the new unit, so filters carry
-                        // across without being reloaded. The unit's IO configuration and custom
-                        // config are not copied.
+                        newUnit.InitializePlugin(unit.Name, unit.DisplayName, newReader, Devices.DeviceStateListSync);
+                        // The existing FilterList and IO configuration are handed to the new unit,
+                        // so filters and IO bindings carry across without being reloaded. The
+                        // unit's custom config is not copied.
                         newUnit.InitializeInternal(unit.FilterList);
+                        newUnit._IOConfig = unit._IOConfig;
+                        foreach (ReaderUnitFilterBase filter in unit.FilterList)
+                            filter.InitializePlugin(filter.Name, filter.DisplayName, newUnit, Devices.DeviceStateListSync);
                         newReader.Units.Add(newUnit.Name, newUnit);
                     }
                     break;
@@ -540,6 +541,8 @@ namespace EVTAVAN.ARC.Engine.Configuration
                         oldClient.ShedulerSqlConnectionString,
                         oldClient.ShedulerPlant,
                         oldClient.SQLQueryTimeOut);
+                    foreach (ClientFilterBase filter in oldClient.FilterList)
+                        filter.InitializePlugin(filter.Name, filter.DisplayName, newClient, Devices.DeviceStateListSync);
                     break;
 
                 case PluginTypeEnum.IODevice:

@@ -871,9 +871,9 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
         public List<CarrierBO> GetTopHomogeneousCarriers(bool includeShipments)
         {
             var carrierList = new List<CarrierBO>();
-            // A carrier with package type 0, or any carrier that is not a shipment, is returned as
-            // is; only shipments may be split into their children.
-            if ((int)PackageType == 0 || (IsHomogeneous && includeShipments || PackageType != PackagesType.Shipment))
+            // A carrier with package type 0, or a homogeneous one (a shipment only when shipments
+            // are included), is returned as is; any other is split into its children.
+            if ((int)PackageType == 0 || (IsHomogeneous && (includeShipments || PackageType != PackagesType.Shipment)))
             {
                 carrierList.Add(this);
             }
