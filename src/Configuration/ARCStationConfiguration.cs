@@ -530,7 +530,8 @@ namespace EVTAVAN.ARC.Engine.Configuration
                     ClientBase oldClient = plugin as ClientBase;
                     ClientBase newClient = newPlugin as ClientBase;
                     // All client settings, subscriptions and filters are passed through unchanged,
-                    // so only the implementation class changes.
+                    // so only the implementation class changes; the filters take the new client as
+                    // parent.
                     newClient.InitializeInternal(oldClient.Subscriptions,
                         oldClient.FilterList,
                         oldClient.IsMonitored,
