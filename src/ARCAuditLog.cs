@@ -103,7 +103,10 @@ namespace EVTAVAN.ARC.Engine
                     // DateTime.MinValue, ends here too.
                     EventLogManager.WriteEntry("Connect Audit DB Source : " + e.Source + " Message :" + e.Message + " Type :" + e.GetType() + " Trace :" + e.StackTrace, EventLogEntryType.Error);
                     if (trans != null) {
-                        trans.Rollback();
+                        try {
+                            trans.Rollback();
+                        } catch {
+                        }
                     }
                 }
                 // Clears the transaction so the command does not keep a reference to one that has
@@ -151,7 +154,10 @@ namespace EVTAVAN.ARC.Engine
                 } catch (Exception e) {
                     EventLogManager.WriteEntry("Connect Audit DB Source : " + e.Source + " Message :" + e.Message + " Type :" + e.GetType() + " Trace :" + e.StackTrace, EventLogEntryType.Error);
                     if (trans != null) {
-                        trans.Rollback();
+                        try {
+                            trans.Rollback();
+                        } catch {
+                        }
                     }
                 }
                 this._LogOCSInsertCmd.Transaction = null;
@@ -203,7 +209,13 @@ namespace EVTAVAN.ARC.Engine
                     EventLogManager.WriteEntry("Connect Audit DB Source : " + e.Source + " Message :" + e.Message + " Type :" + e.GetType() + " Trace :" + e.StackTrace, EventLogEntryType.Error);
                     if (trans != null)
                     {
-                        trans.Rollback();
+                        try
+                        {
+                            trans.Rollback();
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
                 this._LogEUHUBInsertCmd.Transaction = null;
@@ -259,7 +271,10 @@ namespace EVTAVAN.ARC.Engine
 				} catch (Exception e) {
 					EventLogManager.WriteEntry("Connect Audit DB Source : " + e.Source + " Message :" + e.Message + " Type :" + e.GetType() + " Trace :" + e.StackTrace, EventLogEntryType.Error);
 					if (trans != null) {
-						trans.Rollback();
+						try {
+							trans.Rollback();
+						} catch {
+						}
 					}
 				}
 				this._LogInsertCmd.Transaction = null;
