@@ -476,8 +476,8 @@ namespace EVTAVAN.ARC.Engine
         }
 
         /// <summary>
-        /// Clears only the per-kind collections and IO bindings. _Plugins and _DeviceStateList keep
-        /// their entries, so Contains and the critical-error merges still see the old plugins.
+        /// Clears the per-kind collections, IO bindings, the flat index and the device state entries
+        /// of the registered plugins.
         /// </summary>
         public void Clear()
         {
@@ -486,6 +486,12 @@ namespace EVTAVAN.ARC.Engine
             this._ProdLines.Clear();
             this._Clients.Clear();
             this._IOBindings.Clear();
+            foreach (string fullName in this._Plugins.Keys)
+            {
+                if (this._DeviceStateList.ContainsKey(fullName))
+                    this._DeviceStateList.Remove(fullName);
+            }
+            this._Plugins.Clear();
         }
 
         #endregion
