@@ -99,13 +99,14 @@ namespace EVTAVAN.ARC.Engine
 
                 // Read File - Root
                 XmlNode rootNode = doc.SelectSingleNode("ns0:Identification/ns0:ARCId", nsmgr);
+                result = false;
                 if( rootNode != null)
                 {
                     // A malformed GUID string throws FormatException here, outside the try, so the
                     // constructor fails rather than regenerating an ID.
                     this._ID = new Guid(rootNode.InnerText);
-                    // result is already true at this point, so a missing node still returns true
-                    // and leaves _ID as Guid.Empty.
+                    // result was reset above, so a missing node or an empty GUID returns false
+                    // and a new ID is generated.
                     if (this._ID != Guid.Empty)
                         result = true;
                 }
