@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using EVTAVAN.ARC.Engine.Configuration;
 
 namespace EVTAVAN.ARC.Engine.Admin
@@ -126,6 +127,12 @@ namespace EVTAVAN.ARC.Engine.Admin
         /// </summary>
         [NonSerialized]
         Dictionary<String, object> _Properties = new Dictionary<string, object>();
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            _Properties = new Dictionary<string, object>();
+        }
 
         /// <summary>
         /// Property for CRITICAL Child Devices
