@@ -1227,7 +1227,7 @@ namespace EVTAVAN.ARC.Engine.Admin
             IPEndPoint watchdogIpPort = NetworkSocketIOHelper.GetIPV4EndPoint(ipAddress, watchdogPort);
             IPEndPoint engineIpPort = NetworkSocketIOHelper.GetIPV4EndPoint(ipAddress, enginePort);
 
-            bool reconnect = _WatchdogIpPort != watchdogIpPort || _EngineIpPort != engineIpPort;
+            bool reconnect = !object.Equals(_WatchdogIpPort, watchdogIpPort) || !object.Equals(_EngineIpPort, engineIpPort) || _IsMonitored != isMonitored;
             if (reconnect)
             {
                 if (_Level3Running)
