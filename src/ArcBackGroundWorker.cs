@@ -95,14 +95,23 @@ namespace EVTAVAN.ARC.Engine
 
         #region IDisposable
         /// <summary>
-        /// Explicit implementation, reached only through an IDisposable reference. The public
-        /// Dispose inherited from Component does not run it, and it does not call the inherited
-        /// one.
+        /// Explicit implementation, reached only through an IDisposable reference. It forwards to
+        /// the public Dispose inherited from Component, which releases the timer through
+        /// Dispose(bool).
         /// </summary>
         void IDisposable.Dispose()
         {
-            if (_timer != null)
+            Dispose();
+        }
+
+        /// <summary>
+        /// Releases the timer and then runs the inherited cleanup.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _timer != null)
                 _timer.Dispose();
+            base.Dispose(disposing);
         }
         #endregion //IDisposable
     }
