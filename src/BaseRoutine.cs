@@ -629,10 +629,13 @@ namespace EVTAVAN.ARC.Engine
                     for (int i = 0; i < mSqlQueryResult.Table.Rows.Count; i++)
                     {
                         int tmp_int = int.MinValue;
-                        // A parsed index outside the array bounds throws IndexOutOfRangeException,
-                        // which is not caught here.
+                        // A parsed index beyond the end grows the array. A negative index throws
+                        // IndexOutOfRangeException, which is not caught here.
                         if ((Int32.TryParse(mSqlQueryResult.Table.Rows[i].ItemArray[0].ToString(), out tmp_int)) && (tmp_int != int.MinValue))
+                        {
+                            if (tmp_int >= _globTypeBoxDB.Length) Array.Resize(ref _globTypeBoxDB, tmp_int + 1);
                             _globTypeBoxDB[tmp_int] = mSqlQueryResult.Table.Rows[i].ItemArray[1].ToString();
+                        }
                     }
                 }
             }
