@@ -47,7 +47,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.ID.GetHashCode();
         }
     }
 
