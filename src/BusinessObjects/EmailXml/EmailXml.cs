@@ -79,10 +79,10 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
         [XmlAttribute("quantity")]
         public string BoxQuantityXml
         {
-            // A null quantity serialises as an empty attribute, but reading an empty or
-            // non-numeric attribute back throws in int.Parse.
+            // A null quantity serialises as an empty attribute and reads back as null, but
+            // reading a non-numeric attribute back throws in int.Parse.
             get { return _boxQuantity.ToString(); }
-            set { this._boxQuantity = int.Parse(value, CultureInfo.InvariantCulture); }
+            set { this._boxQuantity = string.IsNullOrEmpty(value) ? (int?)null : int.Parse(value, CultureInfo.InvariantCulture); }
         }
 
 
@@ -189,7 +189,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
         public string BoxQuantityXml
         {
             get { return _boxQuantity.ToString(); }
-            set { this._boxQuantity = int.Parse(value, CultureInfo.InvariantCulture); }
+            set { this._boxQuantity = string.IsNullOrEmpty(value) ? (int?)null : int.Parse(value, CultureInfo.InvariantCulture); }
         }
 
         private string _lineId = string.Empty;
