@@ -453,9 +453,9 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.MohXml
                     resultProduct = carrier.GetBoxProductInfo();
                     if (returnValue == null)
                         returnValue = resultProduct;
-                    // Throws if both this node and the first child yield null, because returnValue
-                    // is still null when it is dereferenced here.
-                    if (!returnValue.IsSameBatchGtinAs(resultProduct))
+                    // When both this node and the first child yield null, the content is treated
+                    // as mixed.
+                    if (returnValue == null || !returnValue.IsSameBatchGtinAs(resultProduct))
                         allTheSame = false;
                 }
             }
