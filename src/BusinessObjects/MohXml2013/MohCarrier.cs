@@ -500,8 +500,8 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.MohXml2013
         /// Returns the product shared by the whole subtree, or null when it is mixed. A carrier
         /// whose own lists differ fails at once. Children are compared on GTIN and lot only. A
         /// child returning null, or a childless carrier with no products, leaves the state null,
-        /// and the next comparison throws. On success it records BoxGtin, BoxLotNumber and the PO
-        /// number.
+        /// and a null state when comparing a child marks the result mixed. On success it records
+        /// BoxGtin, BoxLotNumber and the PO number.
         /// </summary>
         public MohProductList  GetBoxProductInfo()
         {
@@ -533,7 +533,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.MohXml2013
                     {
                         currentMohProductList = childProduct;
                     }
-                    if(!currentMohProductList.IsSameBatchGtinAs(childProduct))
+                    if(currentMohProductList == null || !currentMohProductList.IsSameBatchGtinAs(childProduct))
                     {
                         boxProductListIsNormal = false;
                     }
