@@ -77,6 +77,8 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.TracelinkApi
             this._isBox = parIsBox;
 
             this._qtyuom = parQtyUom;
+
+            this._level = 0;
         }
 
         [XmlIgnore]
@@ -503,7 +505,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.TracelinkApi
 
                     // Children are compared by GTIN and lot only. A null child result counts as a
                     // mismatch.
-                    if (!product.IsSameBatchGtinAs(childProduct))
+                    if (product == null || !product.IsSameBatchGtinAs(childProduct))
                         isSameBatchGtinAsChildren = false;
                 }
             }
