@@ -97,6 +97,10 @@ namespace EVTAVAN.ARC.Engine
                             // buffer is never filled while being read.
                             _s.BeginReceive(_ReceiveBuffer, 0, _ReceiveBufferSize, 0, new AsyncCallback(ReceiveCallback), null);
                         }
+                        else
+                        {
+                            _Connected = false;
+                        }
                     }
                 }
                 catch (Exception e)
@@ -296,7 +300,7 @@ namespace EVTAVAN.ARC.Engine
 
                     while (exitConnect)
                     {
-                        if (_s.Connected != true)
+                        if (_s.Connected != true || !_Connected)
                         {
                             exitConnect = false;
                         }

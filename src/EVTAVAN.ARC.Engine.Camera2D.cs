@@ -293,7 +293,7 @@ namespace EVTAVAN.ARC.Engine
 
         /// <summary>
         /// Runs once per completed receive. A result of 0 means the peer closed the connection, so
-        /// no further receive is posted. Any exception, including one from a socket closed
+        /// no further receive is posted and the worker loop reconnects. Any exception, including one from a socket closed
         /// elsewhere, ends the receive chain silently.
         /// </summary>
         void ReceiveCallback(IAsyncResult ar)
@@ -315,6 +315,10 @@ namespace EVTAVAN.ARC.Engine
 
                             // Continue à écouter tant que le Thread principal n'est pas stoppé
                             _socket.BeginReceive(_ReceiveBuffer, 0, _ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), null);
+                        }
+                        else
+                        {
+                            _Connected = false;
                         }
                     }
                 }
@@ -955,7 +959,7 @@ namespace EVTAVAN.ARC.Engine
                             lastKeepAlive = DateTime.Now;
                         }
 
-                        if (!_socket.Connected)                        
+                        if (!_socket.Connected || !_Connected)
                             keepalive = false;                        
 
                         else if (_socket.LocalEndPoint.ToString().IndexOf("0.0.0.0", StringComparison.InvariantCultureIgnoreCase) == 0)
