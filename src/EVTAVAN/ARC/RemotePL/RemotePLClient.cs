@@ -162,6 +162,7 @@ namespace EVTAVAN.ARC.RemotePL
 				{
 					// Cleared before sending, so only a reply stored after this point is read.
 					_GetModuleInfoCmd = null;
+					_GetModuleInfoEvent.Reset();
 					_Client.SendObject(new RemotePLMsgCheckModule(name));
 					if (_GetModuleInfoEvent.WaitOne(50000, false))
 					{
