@@ -33,6 +33,12 @@ namespace EVTAVAN.ARC.Engine
             // SMTPPort is a short, which caps the port at 32767.
             smtp.Port = (int)SMTPPort;
             smtp.Credentials = Login;
+            foreach (Attachment ancienne in mail.Attachments)
+                ancienne.Dispose();
+            mail.Attachments.Clear();
+            mail.To.Clear();
+            mail.CC.Clear();
+            mail.Bcc.Clear();
             int i = 0;
 
 			for (i = 0; i <= joints.Count - 1; i++)
