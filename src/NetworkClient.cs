@@ -474,7 +474,10 @@ namespace EVTAVAN.ARC.Engine
 
 
                         ChangeConnectionState( false );
-                        if (_EvtStop.WaitOne( 0, false ))
+                        // Release any caller waiting for an RPC reply on this connection
+                        _RPCReply = null;
+                        _EvtReplyReceived.Set( );
+                        if (_EvtStop.WaitOne( 0, false ) || (_AutoReconnect == false))
                         {
                             started = false;
                             connected = false;
@@ -521,6 +524,7 @@ namespace EVTAVAN.ARC.Engine
                 ESynchronousRPC rpcResult = ESynchronousRPC.SendFailed;
 
                 _SyncRPCRequestID = _CurrentRequestID;
+                _RPCReply = null;
                 _EvtReplyReceived.Reset( );
 
                 bool sent = _IOHelper.SendRPC(
@@ -538,7 +542,11 @@ namespace EVTAVAN.ARC.Engine
 
                     if (_EvtReplyReceived.WaitOne( timeoutMs, false ))
                     {
-                        if (_RPCReply.RPCType == RPCTypeEnum.Reply)
+                        if (_RPCReply == null)
+                        {
+                            rpcResult = ESynchronousRPC.SendFailed;
+                        }
+                        else if (_RPCReply.RPCType == RPCTypeEnum.Reply)
                         {
                             responseMsg = _RPCReply;
                             rpcResult = ESynchronousRPC.ReplyReceived;
