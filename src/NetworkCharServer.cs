@@ -118,6 +118,7 @@ namespace EVTAVAN.ARC.Engine
         {
             if (!_Started)
             {
+                _EvtServerStop.Reset();
                 _ServerThread = new Thread(ServerThread);
                 _ServerThread.Name = "NetworkServer main thread";
                 _ServerThread.Start();

@@ -151,6 +151,7 @@ namespace EVTAVAN.ARC.Engine
         {
             if (!_Started)
             {
+                _EvtServerStop.Reset( );
                 _ServerThread = new Thread( new ThreadStart( ServerThread ) );
                 _ServerThread.Name = "NetworkServer main thread";
                 _ServerThread.Start( );
