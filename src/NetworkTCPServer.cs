@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace EVTAVAN.ARC.Engine
 {
@@ -113,6 +114,7 @@ namespace EVTAVAN.ARC.Engine
 		public void Start() {
 
 			if (!_Started) {
+				_EvtServerStop.Reset();
 				_ServerThread = new Thread(ServerThread);
 				_ServerThread.Name = "NetworkServer main thread";
 				_ServerThread.Start();
@@ -133,7 +135,8 @@ namespace EVTAVAN.ARC.Engine
 		protected void ReceiveCallback(IAsyncResult ar) {
 
 			try {
-				ClientTCPServerConnection _client = ar.AsyncState as ClientTCPServerConnection;
+				Tuple<ClientTCPServerConnection, byte[]> state = ar.AsyncState as Tuple<ClientTCPServerConnection, byte[]>;
+				ClientTCPServerConnection _client = state.Item1;
 				lock (_client._Sync) {
 					if (_client._Handler != null) {
 
@@ -164,9 +167,20 @@ namespace EVTAVAN.ARC.Engine
 
 							int bytesRead = _client._Handler.EndReceive(ar);
 							if (bytesRead > 0) {
-								byte[] receivedBuffer = ReceiveBuffer;
+								byte[] receivedBuffer = state.Item2;
 								ProcessBufferChar(receivedBuffer, bytesRead, _client._Handler);
-								_client._Handler.BeginReceive(ReceiveBuffer, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), _client);
+								_client._Handler.BeginReceive(state.Item2, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), state);
+							}
+							else {
+								lock (_ClientsSync) {
+									_Clients.Remove(_client._ClientId);
+								}
+								if (_client._Handler.Connected)
+									_client._Handler.Shutdown(SocketShutdown.Both);
+								_client._Handler.Close();
+								_client._Handler = null;
+								Interlocked.Decrement(ref _Connections);
+								FireNetworkConnectionStateChanged(_Connections > 0);
 							}
 						}
                         catch (Exception) {
@@ -223,11 +237,17 @@ namespace EVTAVAN.ARC.Engine
 
 				byte[] msg;
 
-				uint[] keysTodelete = new uint[10];
+				List<ClientTCPServerConnection> clientsSnapshot;
+				lock (_ClientsSync) {
+					clientsSnapshot = _Clients.Values.ToList();
+				}
+
+				uint[] keysTodelete = new uint[clientsSnapshot.Count];
 				bool del;
 				int i = 0;
 
-				foreach (ClientTCPServerConnection cli in _Clients.Values) {
+				foreach (ClientTCPServerConnection cli in clientsSnapshot) {
+					if (cli._Handler == null) continue;
 					del = false;
 
 					if (_kill) {
@@ -342,7 +362,8 @@ namespace EVTAVAN.ARC.Engine
 				Interlocked.Increment(ref _Connections);
 				FireNetworkConnectionStateChanged(_Connections > 0);
 				handler.NoDelay = true;
-				handler.BeginReceive(ReceiveBuffer, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), _client);
+				Tuple<ClientTCPServerConnection, byte[]> receiveState = Tuple.Create(_client, new byte[ReceiveBufferSize]);
+				handler.BeginReceive(receiveState.Item2, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), receiveState);
 				WaitHandle[] evts = new WaitHandle[] { _EvtServerStop };
 
 				while (acceptLoop) {
@@ -481,11 +502,16 @@ namespace EVTAVAN.ARC.Engine
 			}
 		}
 
-		byte[] PBBuffer;
+		private readonly ConditionalWeakTable<object, byte[]> _PendingBuffers = new ConditionalWeakTable<object, byte[]>();
 
 		internal bool ProcessBufferChar(byte[] receivedBuffer, int receivedLength, Socket handler) {
 			bool result = false;
 			byte[] lastBuffer;
+			object pendingKey = (object)handler ?? this;
+			byte[] PBBuffer;
+			lock (_PendingBuffers) {
+				_PendingBuffers.TryGetValue(pendingKey, out PBBuffer);
+			}
 			string debut = _Tagdeb;
 			string fin = _Tagfin;
 
@@ -590,6 +616,12 @@ namespace EVTAVAN.ARC.Engine
 				if (lastBuffer != null) {
 
 				}
+			}
+
+			lock (_PendingBuffers) {
+				_PendingBuffers.Remove(pendingKey);
+				if (PBBuffer != null && PBBuffer.Length > 0)
+					_PendingBuffers.Add(pendingKey, PBBuffer);
 			}
 
 			return result;
