@@ -136,8 +136,8 @@ namespace EVTAVAN.ARC.Engine
 
         /// <summary>
         /// Runs ExecuteCommand on a thread-pool thread. The callback calls EndInvoke so the
-        /// delegate's resources are released; an exception thrown by the command is rethrown there
-        /// on the pool thread.
+        /// delegate's resources are released; an exception thrown by the command is caught and
+        /// logged there on the pool thread.
         /// </summary>
         public void AsyncExecuteCommand(ProductionLineCmdBase cmd)
         {
@@ -244,7 +244,17 @@ namespace EVTAVAN.ARC.Engine
         private static void AsyncExecuteCommandCallback(IAsyncResult ar)
         {
             ProductionLineAsyncExecuteCommand d = (ProductionLineAsyncExecuteCommand)ar.AsyncState;
-            d.EndInvoke(ar);
+            try
+            {
+                d.EndInvoke(ar);
+            }
+            catch (Exception excep)
+            {
+                EventLogManager.WriteEntry("ProductionLineBase AsyncExecuteCommand Source : " + excep.Source
+                    + " Message :" + excep.Message
+                    + " Type :" + excep.GetType()
+                    + " Trace :" + excep.StackTrace, EventLogEntryType.Error);
+            }
         }
 
         #region Thread
@@ -297,12 +307,21 @@ namespace EVTAVAN.ARC.Engine
                             }
                         }
                         // The event is reset only after the queue is empty. An item enqueued
-                        // between the last Count check and this reset can wait until the next
-                        // enqueue signals again.
+                        // between the last Count check and this reset signals the event again
+                        // through the check below.
                         _MsgQueue.ItemQueuedEvent.Reset();
+                        if (_MsgQueue.Count > 0)
+                            _MsgQueue.ItemQueuedEvent.Set();
                     }
-                    catch (Exception)
+                    catch (Exception excep)
                     {
+                        string log = "ProductionLineBase MessageProcessor name : " + Name
+                            + " Source : " + excep.Source
+                            + " Message :" + excep.Message
+                            + " Type :" + excep.GetType()
+                            + " Trace :" + excep.StackTrace;
+                        EventLogManager.WriteEntry(log, EventLogEntryType.Error);
+                        AddMonitoringMessage(Admin.MonitoringMsgTypeEnum.CriticalError, log);
                         //Critical error processing messages, delay a second before continuing to process. (This prevent cpu saturation)
                         Thread.Sleep(1000);
                     }

@@ -81,7 +81,7 @@ namespace EVTAVAN.ARC.Engine
 
         /// <summary>
         /// Runs ExecuteCommand on a thread-pool thread; the callback calls EndInvoke so the
-        /// delegate's resources are released.
+        /// delegate's resources are released, and logs an exception thrown by the command.
         /// </summary>
         public void AsyncExecuteCommand(RFIDReaderCmdBase cmd)
         {
@@ -92,7 +92,17 @@ namespace EVTAVAN.ARC.Engine
         private static void AsyncExecuteCommandCallback(IAsyncResult ar)
         {
             RFIDReaderAsyncExecuteCommand d = (RFIDReaderAsyncExecuteCommand)ar.AsyncState;
-            d.EndInvoke(ar);
+            try
+            {
+                d.EndInvoke(ar);
+            }
+            catch (Exception excep)
+            {
+                EventLogManager.WriteEntry("RFIDReaderBase AsyncExecuteCommand Source : " + excep.Source
+                    + " Message :" + excep.Message
+                    + " Type :" + excep.GetType()
+                    + " Trace :" + excep.StackTrace, EventLogEntryType.Error);
+            }
         }
 
         /// <summary>
@@ -177,9 +187,18 @@ namespace EVTAVAN.ARC.Engine
                             PropagateMessage(msg);
                         }
                         _MsgQueue.ItemQueuedEvent.Reset();
+                        if (_MsgQueue.Count > 0)
+                            _MsgQueue.ItemQueuedEvent.Set();
                     }
-                    catch (Exception)
+                    catch (Exception excep)
                     {
+                        string log = "RFIDReaderBase MessageProcessor name : " + Name
+                            + " Source : " + excep.Source
+                            + " Message :" + excep.Message
+                            + " Type :" + excep.GetType()
+                            + " Trace :" + excep.StackTrace;
+                        EventLogManager.WriteEntry(log, EventLogEntryType.Error);
+                        AddMonitoringMessage(Admin.MonitoringMsgTypeEnum.CriticalError, log);
                         //Critical error processing messages, delay a second before continuing to process. (This prevent cpu saturation)
                         Thread.Sleep(1000);
                     }
