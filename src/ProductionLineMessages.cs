@@ -444,7 +444,7 @@ namespace EVTAVAN.ARC.Engine
                                                 pos = current_element.IndexOf(']');
                                                 if (pos == -1)
                                                 {
-                                                    if (current_element.Length < 21)
+                                                    if (current_element.Length < 22)
                                                     {
                                                         lpBN = current_element.Substring(2);
                                                         current_element = current_element.Substring(current_element.Length);
@@ -491,7 +491,7 @@ namespace EVTAVAN.ARC.Engine
 
                                                 if (pos == -1)
                                                 {
-                                                    if (current_element.Length < 21)
+                                                    if (current_element.Length < 22)
                                                     {
                                                         lpData = current_element.Substring(2);
                                                         current_element = current_element.Substring(current_element.Length);
