@@ -138,7 +138,9 @@ namespace EVTAVAN.ARC.Engine
                 // make room in the queue
                 while (!(Count < this.m_MaxQueueLength))
                 {
+                    int before = Count;
                     Dequeue();
+                    if (!(Count < before)) throw new InvalidOperationException("SQL Server Queues : Unable to make room in the queue.");
                 }
                 CheckConnection();
                 lock (_ConnSync)
@@ -181,6 +183,7 @@ namespace EVTAVAN.ARC.Engine
                     catch
                     {
                         trans.Rollback();
+                        throw;
                     }
                     _EnqueueCmd.Transaction = null;
                 }
@@ -199,7 +202,9 @@ namespace EVTAVAN.ARC.Engine
                 // make room in the queue
                 while (!(Count < this.m_MaxQueueLength))
                 {
+                    int before = Count;
                     Dequeue();
+                    if (!(Count < before)) throw new InvalidOperationException("SQL Server Queues : Unable to make room in the queue.");
                 }
                 CheckConnection();
                 lock (_ConnSync)
@@ -234,6 +239,7 @@ namespace EVTAVAN.ARC.Engine
                     catch
                     {
                         trans.Rollback();
+                        throw;
                     }
                     _EnqueueTopCmd.Transaction = null;
                 }
@@ -343,6 +349,7 @@ namespace EVTAVAN.ARC.Engine
             // Returns null on any failure and an empty array when the queue has no rows. The first
             // column of each row holds one serialized item.
             T[] Result = null;
+            SqlDataReader reader = null;
             lock (_SyncRoot)
             {
                 CheckConnection();
@@ -364,7 +371,7 @@ namespace EVTAVAN.ARC.Engine
                         _PeekAllCmd.Connection = _Conn;
                         _PeekAllCmd.Parameters["@engineID"].Value = _EngineID;
                         _PeekAllCmd.Parameters["@queueID"].Value = _QueueID;
-                        SqlDataReader reader = _PeekAllCmd.ExecuteReader();
+                        reader = _PeekAllCmd.ExecuteReader();
                         if (reader != null)
                         {
                             List<T> list = new List<T>();
@@ -386,6 +393,7 @@ namespace EVTAVAN.ARC.Engine
                     }
                     catch
                     {
+                        if (reader != null) reader.Close();
                         trans.Rollback();
                     }
                     _PeekAllCmd.Transaction = null;
