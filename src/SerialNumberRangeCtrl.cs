@@ -708,7 +708,7 @@ namespace EVTAVAN.ARC.Engine
             {
                 _prefix1[cmbPackType.SelectedIndex] = cbPrefix1.Text;
 
-                if (cbPrefix1.Text == "Fixed")
+                if ((cbPrefix1.Text == "Fixed") || (cbPrefix2.Text == "Fixed"))
                     txtPrefix.Enabled = true;
                 else
                 {
@@ -737,7 +737,7 @@ namespace EVTAVAN.ARC.Engine
                 if ((cbPrefix2.Text == "Fixed") && (cbPrefix1.Text == "Fixed"))
                     cbPrefix2.Text = "Null";
 
-                if (cbPrefix2.Text == "Fixed")
+                if ((cbPrefix2.Text == "Fixed") || (cbPrefix1.Text == "Fixed"))
                     txtPrefix.Enabled = true;
                 else
                 {
