@@ -62,6 +62,7 @@ namespace EVTAVAN.ARC.Engine.ServiceCommunications.Proxy
             if (closeFactory != null)
             {
                 closeFactory();
+                closeFactory = null;
             }
             endpointAddress = pendpointAddress;
             dnsEndpointAddress = pdnsIdentity;
@@ -148,6 +149,7 @@ namespace EVTAVAN.ARC.Engine.ServiceCommunications.Proxy
                 if (closeFactory != null)
                 {
                     closeFactory();
+                    closeFactory = null;
                 }
             }
         }
