@@ -525,7 +525,7 @@ namespace EVTAVAN.ARC.Engine
 
 
             string tmpOrdSplit = parOrdSplit;
-            if (parOrdSplit.Contains("_"))
+            if (parOrdSplit.Contains("_") && parOrdType != "G")
             {
                 // An order split such as "A_B_3" becomes "A_B[_]%", which matches every split with
                 // the same prefix. The brackets keep the underscore literal in LIKE. A null
