@@ -268,8 +268,7 @@ namespace EVTAVAN.ARC.Engine
         {
             SqlParam result = new SqlParam();
             // The result is a single value. It is NULL when no active row has LINSTU '111' for
-            // this order split. The split parameter here is sized 20, while other methods size it
-            // 24.
+            // this order split. The split parameter here is sized 24, as in the other methods.
             string strSql = @"SELECT MAX(QTYUOM) FROM AWMSTUTR where PNTID=@parPntid and ORDTYP=@parOrderType and ORDID = @parOrdSplit and LINSTU='111' and ACTIVE = 1";
 
             SqlParameter[] paramaters =
@@ -285,7 +284,7 @@ namespace EVTAVAN.ARC.Engine
                {
                    ParameterName ="@parOrdSplit",
                    SqlDbType = System.Data.SqlDbType.VarChar,
-                   Size = 20,
+                   Size = 24,
                    Value =parOrdSplit
                },
                 new SqlParameter()
