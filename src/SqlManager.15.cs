@@ -484,9 +484,14 @@ namespace EVTAVAN.ARC.Engine
                             matid = sqlResultKUNMH.Table.Rows[0].ItemArray[sqlResultKUNMH.Table.Columns.IndexOf("MATID")].ToString().Trim();
                             sunMaterialName = sqlResultKUNMH.Table.Rows[0].ItemArray[sqlResultKUNMH.Table.Columns.IndexOf("MATNAM")].ToString().Trim();
                         }
-                        // If the retry query itself fails, result stays "OK" and the outputs keep
-                        // whatever the caller passed in, because only the success branch assigns
-                        // them.
+                        else
+                        {
+                            // If the retry query itself fails, the error text is returned and
+                            // both outputs are cleared.
+                            result = " GetWDCBOMHD SQL error: " + sqlResultKUNMH.ErrorMessage;
+                            sunMaterialId = "";
+                            sunMaterialName = "";
+                        }
                         sqlResultKUNMH = null;
                     }
                     else
