@@ -381,9 +381,9 @@ namespace EVTAVAN.ARC.Engine
 						// text and "4101234567890128" for the barcode.
 						INGLN410 = "(410)" + INGLN;
 						BARESSCC = "410" + INGLN;
-						// Drops the last digit, which is the check digit. This throws when INGLN
-						// is empty, for instance when the order header returned no rows.
-						BTGLN410 = INGLN.Substring(0, INGLN.Length - 1);
+						// Drops the last digit, which is the check digit. An empty INGLN, for
+						// instance when the order header returned no rows, gives an empty value.
+						BTGLN410 = INGLN.Length > 0 ? INGLN.Substring(0, INGLN.Length - 1) : "";
 
 						printLabelType = "";
 						if (!string.IsNullOrEmpty(gtin) && gtin != "0")
