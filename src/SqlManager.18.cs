@@ -32,7 +32,7 @@ namespace EVTAVAN.ARC.Engine
 			string tCntTypeComplete = string.Empty;
 			string globCntTypeTemp = string.Empty;
 			string globKeyValTemp = string.Empty;
-            string globBoxType = BaseRoutine.globTypeBox(Convert.ToInt16(parPackUom, CultureInfo.InvariantCulture));
+            string globBoxType = BaseRoutine.globTypeBox(Convert.ToInt16(string.IsNullOrEmpty(parPackUom) ? "0" : parPackUom, CultureInfo.InvariantCulture));
             string globSerialPrefix = string.Empty;
             string globSerialPrefix1 = string.Empty;
             string globSerialPrefixComplete = string.Empty;
@@ -229,7 +229,7 @@ namespace EVTAVAN.ARC.Engine
 				                break;
 				            case "01":
 				                if (string.IsNullOrEmpty(parProdid)) throw new ArcException("GTIN is undefined when trying to create SGTIN number");
-				                globSerialPrefix = globCntTypeCompletePack.Substring(2, 1) + parProdid.Substring(1);
+				                globSerialPrefix = globCntTypeCompanyPack.Substring(2, 1) + parProdid.Substring(1);
 				                globCntvalPack = BaseRoutine.AddGS1CheckDigit(globSerialPrefix.Substring(0, globSerialPrefix.Length - 1));
 				                globKeyValTemp = "GTIN-96";
 				                globCntTypeTemp = "GTIN";
