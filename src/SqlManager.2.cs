@@ -21,6 +21,7 @@ namespace EVTAVAN.ARC.Engine
             bool branchTrait = trait;
 
             SqlQueryResult x = null;
+            int levelIn = level;
             try
             {
                 level = level + 1;
@@ -158,8 +159,9 @@ namespace EVTAVAN.ARC.Engine
                                         if (levelTrt == level) {
                                             qtyBox = 0;
                                         }
-                                        Search_box_hierachy3(mSQL, parPlant, gtin, serno, ref hiearchy, ref posHiearchy, ref level,
+                                        string retourRec = Search_box_hierachy3(mSQL, parPlant, gtin, serno, ref hiearchy, ref posHiearchy, ref level,
                                                     state, ref sw, ref pack_homogene, ref boxGtin, ref boxLotno, ref boxExpdat, ref qtyBox, ref trait, -1);
+                                        if (!string.Equals(retourRec, "OK", StringComparison.OrdinalIgnoreCase)) result = retourRec;
 
                                         if (trait)
                                         {
@@ -201,8 +203,9 @@ namespace EVTAVAN.ARC.Engine
                                         bool x1 = true;
                                         qtyBox = 0;
                                         hiearchy = "";
-                                        Search_box_hierachy3(mSQL, parPlant, gtin, serno, ref hiearchy, ref posHiearchy, ref level,
+                                        string retourRec = Search_box_hierachy3(mSQL, parPlant, gtin, serno, ref hiearchy, ref posHiearchy, ref level,
                                                     state, ref sw, ref pack_homogene, ref boxGtin, ref boxLotno, ref boxExpdat, ref qtyBox, ref x1, level + 1);
+                                        if (!string.Equals(retourRec, "OK", StringComparison.OrdinalIgnoreCase)) result = retourRec;
                                         retourFils += hiearchy;
                                         if (level == levelTrt  && branchTrait == trait)
                                         {
@@ -241,6 +244,7 @@ namespace EVTAVAN.ARC.Engine
             }
             catch (Exception e)
             {
+                level = levelIn;
                 pack_homogene = false;
                 boxGtin = "";
                 result = "ERROR IN check_homogene: " + e.Message;
@@ -255,6 +259,7 @@ namespace EVTAVAN.ARC.Engine
             string local = "";
 
             SqlQueryResult x = null;
+            int levelIn = level;
             if (!pack_homogene && bcl == 0)
             {
                 return "OK";
@@ -397,8 +402,9 @@ namespace EVTAVAN.ARC.Engine
                                 retourFils += "</carrier_serialnumber>";
                                 hiearchy = "";
                                 bool check_homo_tmp = true;
-                                Search_box_hierachy4(mSQL, parPlant, gtin, serno, ref hiearchy, ref posHiearchy, ref level,
+                                string retourRec = Search_box_hierachy4(mSQL, parPlant, gtin, serno, ref hiearchy, ref posHiearchy, ref level,
                                     state, ref sw, ref check_homo_tmp, ref boxGtin, ref boxLotno, ref boxExpdat, ref qtyBox,identification[i, 3],true,check_level0);
+                                if (!string.Equals(retourRec, "OK", StringComparison.OrdinalIgnoreCase)) result = retourRec;
                                 if (check_level0 == 0)
                                 {
                                     identification[i, 0] = gtin;
@@ -456,6 +462,7 @@ namespace EVTAVAN.ARC.Engine
             }
             catch (Exception e)
             {
+                level = levelIn;
                 pack_homogene = false;
                 boxGtin = "";
                 result = "ERROR IN check_homogene: " + e.Message;
