@@ -175,10 +175,7 @@ namespace EVTAVAN.ARC.Engine
                                                            canAssignToDifferentOrderLine);
                         }
                     }
-                    else
-                    {
-                        continue;
-                    }
+                    continue;
                 }
                 // The first box under the carrier supplies the product and lot used to look up
                 // matching order lines.
