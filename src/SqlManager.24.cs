@@ -119,10 +119,11 @@ namespace EVTAVAN.ARC.Engine
                 }
 
                 // A cancel that arrives after the last in-loop check still rolls everything back.
-                // The method then returns true and reports 100 percent all the same.
+                // The method then returns false without reporting 100 percent.
                 if (backgroundWorker != null && backgroundWorker.CancellationPending)
                 {
                     if (transaction != null) transaction.Rollback();
+                    return false;
                 }
                 else
                 {
@@ -495,11 +496,11 @@ namespace EVTAVAN.ARC.Engine
                 }
                 if (varSel2 != "$" && !(String.IsNullOrEmpty(varSel2)))
                 {
-                    sTmp = sTmp + "," + QuoteSelectColumn(varSel2);
+                    sTmp = (sTmp == "*" ? string.Empty : sTmp + ",") + QuoteSelectColumn(varSel2);
                 }
                 if (varSel3 != "$" && !(String.IsNullOrEmpty(varSel3)))
                 {
-                    sTmp = sTmp + "," + QuoteSelectColumn(varSel3);
+                    sTmp = (sTmp == "*" ? string.Empty : sTmp + ",") + QuoteSelectColumn(varSel3);
                 }
                 List<SqlParameter> parameters = new List<SqlParameter>
                 {
@@ -522,11 +523,12 @@ namespace EVTAVAN.ARC.Engine
                 {
                     if (sqlResult.Table.Rows.Count > 0)
                     {
-                        // Fields are read by position 0, 1 and 2 in the selected order, and each
-                        // is mapped back to its own slot in the returned string.
+                        int col = 0;
+                        // Fields are read by position in the selected order, counting only the
+                        // requested ones, and each is mapped back to its own slot in the returned string.
                         if (varSel1 != "$" && !(String.IsNullOrEmpty(varSel1)))
                         {
-                            sTmp = sqlResult.Table.Rows[0].ItemArray[0].ToString();
+                            sTmp = sqlResult.Table.Rows[0].ItemArray[col++].ToString();
                             if (!String.IsNullOrEmpty(sTmp)) varRet = sTmp;
                             else varRet = "$";
                         }
@@ -534,7 +536,7 @@ namespace EVTAVAN.ARC.Engine
 
                         if (varSel2 != "$" && !(String.IsNullOrEmpty(varSel2)))
                         {
-                            sTmp = sqlResult.Table.Rows[0].ItemArray[1].ToString();
+                            sTmp = sqlResult.Table.Rows[0].ItemArray[col++].ToString();
                             if (!String.IsNullOrEmpty(sTmp)) varRet = varRet + "|" + sTmp;
                             else varRet = varRet + "|$";
                         }
@@ -542,7 +544,7 @@ namespace EVTAVAN.ARC.Engine
 
                         if (varSel3 != "$" && !(String.IsNullOrEmpty(varSel3)))
                         {
-                            sTmp = sqlResult.Table.Rows[0].ItemArray[2].ToString();
+                            sTmp = sqlResult.Table.Rows[0].ItemArray[col].ToString();
                             if (!String.IsNullOrEmpty(sTmp)) varRet = varRet + "|" + sTmp;
                             else varRet = varRet + "|$";
                         }
@@ -582,11 +584,11 @@ namespace EVTAVAN.ARC.Engine
                 }
                 if (varSel2 != "$" && !(String.IsNullOrEmpty(varSel2)))
                 {
-                    sTmp = sTmp + "," + QuoteSelectColumn(varSel2);
+                    sTmp = (sTmp == "*" ? string.Empty : sTmp + ",") + QuoteSelectColumn(varSel2);
                 }
                 if (varSel3 != "$" && !(String.IsNullOrEmpty(varSel3)))
                 {
-                    sTmp = sTmp + "," + QuoteSelectColumn(varSel3);
+                    sTmp = (sTmp == "*" ? string.Empty : sTmp + ",") + QuoteSelectColumn(varSel3);
                 }
                 SqlParameter[] parameters = new[]
                 {
@@ -604,9 +606,10 @@ namespace EVTAVAN.ARC.Engine
                 {
                     if (sqlResult.Table.Rows.Count > 0)
                     {
+                        int col = 0;
                         if (varSel1 != "$" && !(String.IsNullOrEmpty(varSel1)))
                         {
-                            sTmp = sqlResult.Table.Rows[0].ItemArray[0].ToString();
+                            sTmp = sqlResult.Table.Rows[0].ItemArray[col++].ToString();
                             if (!String.IsNullOrEmpty(sTmp)) varRet = sTmp;
                             else varRet = "$";
                         }
@@ -614,7 +617,7 @@ namespace EVTAVAN.ARC.Engine
 
                         if (varSel2 != "$" && !(String.IsNullOrEmpty(varSel2)))
                         {
-                            sTmp = sqlResult.Table.Rows[0].ItemArray[1].ToString();
+                            sTmp = sqlResult.Table.Rows[0].ItemArray[col++].ToString();
                             if (!String.IsNullOrEmpty(sTmp)) varRet = varRet + "|" + sTmp;
                             else varRet = varRet + "|$";
                         }
@@ -622,7 +625,7 @@ namespace EVTAVAN.ARC.Engine
 
                         if (varSel3 != "$" && !(String.IsNullOrEmpty(varSel3)))
                         {
-                            sTmp = sqlResult.Table.Rows[0].ItemArray[2].ToString();
+                            sTmp = sqlResult.Table.Rows[0].ItemArray[col].ToString();
                             if (!String.IsNullOrEmpty(sTmp)) varRet = varRet + "|" + sTmp;
                             else varRet = varRet + "|$";
                         }
