@@ -91,11 +91,11 @@ namespace EVTAVAN.ARC.Engine
                     {
                         parEXPDateTo = parEXPDateTo.Date;
                         parEXPDateTo = parEXPDateTo.AddDays(1);
-                        // The upper bound is widened to the last millisecond of the given day so
+                        // The upper bound is widened to the last datetime value of the given day so
                         // the whole day is included, e.g. 2020-03-05 14:30 becomes 2020-03-05
-                        // 23:59:59.999. SQL Server datetime rounds to 1/300 second, so .999 is
-                        // stored as 23:59:59.997, still on the same day.
-                        parEXPDateTo = parEXPDateTo.AddMilliseconds(-1);
+                        // 23:59:59.997. SQL Server datetime rounds to 1/300 second, so .997 is
+                        // the last value still on the same day.
+                        parEXPDateTo = parEXPDateTo.AddMilliseconds(-3);
                         cmd.Parameters["@EXPDATTO"].Value = parEXPDateTo; 
                     }  
                     if (parENDDateFrom == new DateTime())
@@ -116,8 +116,8 @@ namespace EVTAVAN.ARC.Engine
                         parENDDateTo = parENDDateTo.Date;
                         parENDDateTo = parENDDateTo.AddDays(1);
                         // Same end-of-day widening as the expiry upper bound; a date-only value of
-                        // 2020-03-05 becomes 2020-03-05 23:59:59.999.
-                        parENDDateTo = parENDDateTo.AddMilliseconds(-1);
+                        // 2020-03-05 becomes 2020-03-05 23:59:59.997.
+                        parENDDateTo = parENDDateTo.AddMilliseconds(-3);
                         cmd.Parameters["@ENDDATTO"].Value = parENDDateTo; 
                     }
                     cmd.Parameters["@SITELOCATIONPO"].Value = parSiteLocationPO;

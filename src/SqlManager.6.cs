@@ -206,12 +206,12 @@ namespace EVTAVAN.ARC.Engine
             if (parDateStartTo == default(DateTime))
                 parDateStartTo = DateTime.Now;
 
-            // From becomes midnight. To becomes the last millisecond of its day, so a To of any
-            // time on a day covers that whole day. Midnight plus one day minus 1 ms gives
-            // 23:59:59.999.
+            // From becomes midnight. To becomes the last datetime value of its day, so a To of any
+            // time on a day covers that whole day. Midnight plus one day minus 3 ms gives
+            // 23:59:59.997; SQL Server datetime would round .999 up to the next midnight.
             parDateStartFrom = parDateStartFrom.Date;
             parDateStartTo = parDateStartTo.Date.AddDays(1);
-            parDateStartTo = parDateStartTo.AddMilliseconds(-1);
+            parDateStartTo = parDateStartTo.AddMilliseconds(-3);
 
             paramaters[7] = new System.Data.SqlClient.SqlParameter();
             paramaters[7].ParameterName = "@parDateStartFrom";
@@ -230,7 +230,7 @@ namespace EVTAVAN.ARC.Engine
 
             parDateFinishFrom = parDateFinishFrom.Date;
             parDateFinishTo = parDateFinishTo.Date.AddDays(1);
-            parDateFinishTo = parDateFinishTo.AddMilliseconds(-1);
+            parDateFinishTo = parDateFinishTo.AddMilliseconds(-3);
 
             paramaters[9] = new System.Data.SqlClient.SqlParameter();
             paramaters[9].ParameterName = "@parDateFinishFrom";
@@ -505,11 +505,11 @@ namespace EVTAVAN.ARC.Engine
             if (parDateCreateTo == default(DateTime))
                 parDateCreateTo = DateTime.Now;
 
-            // From becomes midnight and To becomes 23:59:59.999 of its own day, so the To day is
+            // From becomes midnight and To becomes 23:59:59.997 of its own day, so the To day is
             // included in full.
             parDateCreateFrom = parDateCreateFrom.Date;
             parDateCreateTo = parDateCreateTo.Date.AddDays(1);
-            parDateCreateTo = parDateCreateTo.AddMilliseconds(-1);
+            parDateCreateTo = parDateCreateTo.AddMilliseconds(-3);
 
             // All twelve parameters are bound by name whether or not their condition was added to
             // the statement.
@@ -717,7 +717,7 @@ namespace EVTAVAN.ARC.Engine
 
             parDateCreateFrom = parDateCreateFrom.Date;
             parDateCreateTo = parDateCreateTo.Date.AddDays(1);
-            parDateCreateTo = parDateCreateTo.AddMilliseconds(-1);
+            parDateCreateTo = parDateCreateTo.AddMilliseconds(-3);
 
             paramaters = new System.Data.SqlClient.SqlParameter[13];
             paramaters[0] = new System.Data.SqlClient.SqlParameter();

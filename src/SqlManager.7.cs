@@ -190,11 +190,11 @@ namespace EVTAVAN.ARC.Engine
             if (parDateCreateTo == d) parDateCreateTo = DateTime.Now;
 
             // This widens the range to whole days. From drops its time and To becomes the last
-            // millisecond of its day. For example, To given as day D 08:30 becomes D 23:59:59.999,
+            // datetime value of its day. For example, To given as day D 08:30 becomes D 23:59:59.997,
             // so rows created later on day D still match.
             parDateCreateFrom = parDateCreateFrom.Date;
             parDateCreateTo = parDateCreateTo.Date.AddDays(1);
-            parDateCreateTo = parDateCreateTo.AddMilliseconds(-1);
+            parDateCreateTo = parDateCreateTo.AddMilliseconds(-3);
 
             // All seven parameters are always added, even when their clause was not appended. Keep
             // the names in step with the SQL text, because an unused parameter is harmless but a
