@@ -52,7 +52,9 @@ namespace EVTAVAN.ARC.Engine
                 // Select   //
                 RsqlSel = "*";
                 if ((varSel1 != "$") && (string.IsNullOrEmpty(varSel1) == false))  RsqlSel = varSel1;
+                else if (((varSel2 != "$") && (string.IsNullOrEmpty(varSel2) == false)) || ((varSel3 != "$") && (string.IsNullOrEmpty(varSel3) == false))) RsqlSel = "null";
                 if ((varSel2 != "$") && (string.IsNullOrEmpty(varSel2) == false)) RsqlSel = RsqlSel + "," + varSel2;
+                else if ((varSel3 != "$") && (string.IsNullOrEmpty(varSel3) == false)) RsqlSel = RsqlSel + ",null";
                 if ((varSel3 != "$") && (string.IsNullOrEmpty(varSel3) == false)) RsqlSel = RsqlSel + "," + varSel3;
                 // Where Clef   //
                 RsqlParamText = " ";
@@ -200,17 +202,19 @@ namespace EVTAVAN.ARC.Engine
                     else
                         RsqlParamText = RsqlParamText + " and (" + parClef6 + "='')";
                 }
+                RsqlParamText = RsqlParamText.Trim();
+                if (RsqlParamText.StartsWith("and", StringComparison.Ordinal)) RsqlParamText = RsqlParamText.Substring(3).Trim();
                 // Sql Script   //
                 if (string.IsNullOrEmpty(parPlantID) == false)
                 {
                     RsqlCommandText = "select top 1 " + RsqlSel + " from " + parFileName;
                     RsqlCommandText = RsqlCommandText + " where (pntid='" + parPlantID + "')";
-                    RsqlCommandText = RsqlCommandText + " and " + RsqlParamText;
+                    if (RsqlParamText.Length > 0) RsqlCommandText = RsqlCommandText + " and " + RsqlParamText;
                 }
                 else
                 {
                     RsqlCommandText = "select top 1 " + RsqlSel + " from " + parFileName;
-                    RsqlCommandText = RsqlCommandText + " where " + RsqlParamText;
+                    if (RsqlParamText.Length > 0) RsqlCommandText = RsqlCommandText + " where " + RsqlParamText;
                 }
                 SqlQueryResult Rresult = ExecuteQuery(RsqlCommandText, transaction);
                 if (Rresult.IsSuccess == true)
