@@ -190,13 +190,13 @@ namespace EVTAVAN.ARC.Engine
                                     if (currentDateTime != DateTime.MinValue)
                                         field.FIELDTEXTVALUE = currentDateTime.ToString("yyyyMMdd");
                                     break;
-                                case "integer":
+                                case "int":
                                     var currentInt = Convert.ToInt32(currentField.GetValue(fDCWORDT), CultureInfo.InvariantCulture);
-                                    field.FIELDTEXTVALUE = currentInt.ToString();
+                                    field.FIELDTEXTVALUE = currentInt.ToString(CultureInfo.InvariantCulture);
                                     break;
                                 case "decimal":
                                     var currentDecimal = Convert.ToDecimal(currentField.GetValue(fDCWORDT), CultureInfo.InvariantCulture);
-                                    field.FIELDTEXTVALUE = currentDecimal.ToString();
+                                    field.FIELDTEXTVALUE = currentDecimal.ToString(CultureInfo.InvariantCulture);
                                     break;
                                 default:
                                     field.FIELDTEXTVALUE = currentField.GetValue(fDCWORDT).ToString();
@@ -273,12 +273,15 @@ namespace EVTAVAN.ARC.Engine
                         // A date that fails to parse throws only when ORDERING_NUMBER is above -1.
                         // Otherwise the row is still built.
                         if (!DateTime.TryParseExact(tmpFieldValue, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out validDt))
+                        {
                             if (item.ORDERING_NUMBER > -1)
                                 throw new Exception(item.FIELDNAME + " is not valid");
+                            validDt = new DateTime(1900, 01, 01);
+                        }
                     }
 
                     InsertFields += string.Format(",{0}", item.COLUMNNAME);
-                    InsertValues += string.Format(", '{0}'", (validDt));
+                    InsertValues += string.Format(", '{0}'", validDt.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                     QryRead += string.Format(", {0} datetime", item.COLUMNNAME);
                 }
                 else if (item.FIELDTYPE == "int")
@@ -320,7 +323,7 @@ namespace EVTAVAN.ARC.Engine
                             throw new Exception(item.FIELDNAME + " " + tmpFieldValue + " is not numeric");
                     }
                     InsertFields += string.Format(",{0}", item.COLUMNNAME);
-                    InsertValues += string.Format(", {0}", (tmpFieldValueDecimal));
+                    InsertValues += string.Format(", {0}", tmpFieldValueDecimal.ToString(CultureInfo.InvariantCulture));
                     // FIELDLENGTH is placed inside decimal(...) as it stands, e.g. "10" gives
                     // decimal(10).
                     QryRead += string.Format(", {0} decimal({1})", item.COLUMNNAME, item.FIELDLENGTH);
