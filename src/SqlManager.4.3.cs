@@ -47,9 +47,9 @@ namespace EVTAVAN.ARC.Engine
             mySqlParMessage[3].ParameterName = "@STAMES";
             mySqlParMessage[3].SqlDbType = SqlDbType.VarChar;
             mySqlParMessage[3].Size = 100;
-            // This still runs when the message was omitted, so a null message throws an exception
-            // here even though the SQL skipped it.
-            mySqlParMessage[3].Value = parMessage.Trim();
+            // This still runs when the message was omitted, so a null message is given an empty
+            // value here; the SQL skips it.
+            mySqlParMessage[3].Value = (parMessage ?? string.Empty).Trim();
             mySqlParam.SetSqlCustParameter(mySqlParMessage);
             return mySqlParam;
         }
