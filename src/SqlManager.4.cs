@@ -293,7 +293,7 @@ namespace EVTAVAN.ARC.Engine
                                               string parOrigne, string parCntSplit,
                                               string parUserFLD4, string parStaid)
         {
-            return InsertFDCWORHD(parPlantId, parOrdId, parOrdTyp, parOrdQty, parOrigne, parCntSplit, "AVA", DateTime.Now, DateTime.Now, parUserFLD4);
+            return InsertFDCWORHD(parPlantId, parOrdId, parOrdTyp, parOrdQty, parOrigne, parCntSplit, parStaid, DateTime.Now, DateTime.Now, parUserFLD4);
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace EVTAVAN.ARC.Engine
                                               string parOrigne, string parCntSplit,
                                               string parUserFLD4, string parStaid, DateTime parCredat)
         {
-            return InsertFDCWORHD(parPlantId, parOrdId, parOrdTyp, parOrdQty, parOrigne, parCntSplit, "AVA", parCredat, DateTime.Now, parUserFLD4);
+            return InsertFDCWORHD(parPlantId, parOrdId, parOrdTyp, parOrdQty, parOrigne, parCntSplit, parStaid, parCredat, DateTime.Now, parUserFLD4);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace EVTAVAN.ARC.Engine
                                               string parStaid, DateTime parCredat,
                                               string parUserFLD4)
         {
-            return InsertFDCWORHD(parPlantId, parOrdId, parOrdTyp, parOrdQty, parOrigne, parCntSplit, "AVA", parCredat, DateTime.Now, parUserFLD4);
+            return InsertFDCWORHD(parPlantId, parOrdId, parOrdTyp, parOrdQty, parOrigne, parCntSplit, parStaid, parCredat, DateTime.Now, parUserFLD4);
         }
 
         /// <summary>
