@@ -685,7 +685,7 @@ namespace EVTAVAN.ARC.Engine
         /// </summary>
         public bool InsertADCCOUNT(string parPlantId, string parCntval, string parCnttyp, string parStaid, string parLineid, string parCntid, string parStrpos, string parStppos, string parRandom, DateTime parDatec, string parCntlen, string parPrefix, SqlTransaction transaction)
         {
-            return this.InsertADCCOUNT(parPlantId, parCntval, parCnttyp, parStaid, parLineid, parCntid, parStrpos, parStppos, parRandom, parDatec, parCntlen, parPrefix, null, "", "", "", "", "", "", "", "", "", "");
+            return this.InsertADCCOUNT(parPlantId, parCntval, parCnttyp, parStaid, parLineid, parCntid, parStrpos, parStppos, parRandom, parDatec, parCntlen, parPrefix, transaction, "", "", "", "", "", "", "", "", "", "");
         }
 
 
