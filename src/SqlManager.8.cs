@@ -86,8 +86,8 @@ namespace EVTAVAN.ARC.Engine
         // non-numeric one at Convert, and either ends in the catch below.
         sqlMyDbCommand.Parameters["@CNTID"].Value   = Convert.ToDecimal(parCntid.Trim(),System.Globalization.CultureInfo.InvariantCulture);
         // The prefix is passed through untrimmed, unlike most other text values; a null prefix
-        // goes to ADO.NET as a null value rather than as DBNull.
-        sqlMyDbCommand.Parameters["@PREFIX"].Value  = parPrefix;
+        // is stored as DBNull.
+        sqlMyDbCommand.Parameters["@PREFIX"].Value  = (object)parPrefix ?? System.DBNull.Value;
         // POSFIX and CNTNAM are always inserted as empty strings; they can only be set later
         // through UpdateADCCOUNT.
         sqlMyDbCommand.Parameters["@POSFIX"].Value  = "";
@@ -187,8 +187,10 @@ namespace EVTAVAN.ARC.Engine
                strSql += " LINID = @LINID, ";
                strSql += " CNTID = @CNTID, ";
                strSql += " PREFIX = @PREFIX, ";
+               strSql += " POSFIX = @POSFIX, ";
                strSql += " STRPOS = @STRPOS, ";
                strSql += " STPPOS = @STPPOS, ";
+               strSql += " CNTNAM = @CNTNAM, ";
                strSql += " CNTLEN = @CNTLEN, ";
                strSql += " STAID = @STAID, ";
                strSql += " RANDOM = @RANDOM, ";
@@ -201,8 +203,6 @@ namespace EVTAVAN.ARC.Engine
                strSql += " CLIVAL4 = @CLIVAL4, ";
                strSql += " STAREQ = @STAREQ, ";
                strSql += " UPDDAT = @UPDDAT, ";
-               // The POSFIX and CNTNAM parameters are supplied but never referenced in this SET
-               // list, so those columns keep their current values.
                strSql += " FILTERVAL = @FILTERVAL ";
                // Exactly one row is targeted by its ID; an unknown ID updates nothing, and no
                // error is raised here.
@@ -406,7 +406,7 @@ namespace EVTAVAN.ARC.Engine
       sqlMyDbCommand.Parameters["@CNTVAL"].Value  = Convert.ToString(parCntval.Trim(),System.Globalization.CultureInfo.InvariantCulture);
       sqlMyDbCommand.Parameters["@LINID"].Value   = Convert.ToString(parLineid.Trim(),System.Globalization.CultureInfo.InvariantCulture);
       sqlMyDbCommand.Parameters["@CNTID"].Value   = Convert.ToDecimal(parCntid.Trim(),System.Globalization.CultureInfo.InvariantCulture);
-      sqlMyDbCommand.Parameters["@PREFIX"].Value  = parPrefix;
+      sqlMyDbCommand.Parameters["@PREFIX"].Value  = (object)parPrefix ?? System.DBNull.Value;
       sqlMyDbCommand.Parameters["@POSFIX"].Value  = "";
       sqlMyDbCommand.Parameters["@STRPOS"].Value  = Convert.ToDecimal(parStrpos.Trim(),System.Globalization.CultureInfo.InvariantCulture);
       sqlMyDbCommand.Parameters["@STPPOS"].Value  = Convert.ToDecimal(parStppos.Trim(),System.Globalization.CultureInfo.InvariantCulture);
