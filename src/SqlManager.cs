@@ -831,59 +831,62 @@ namespace EVTAVAN.ARC.Engine
         /// <returns>Returns a list with provided object type.</returns>
         private IList<T> GetList<T>(string query, IList<SqlParameter> sqlParameters, CommandType commandType, SqlTransaction sqlTransaction, int timeout) where T : new()
         {
-            // Unlike ExecuteQuery, this method takes no lock and reconnects only when the
+            // Like ExecuteQuery, this method takes the lock, but it reconnects only when the
             // connection is null. A closed but non-null connection is used as it is.
-            IList<T> retval = new List<T>();
-
-            if (_sqlConnection == null) CheckConnection();
-
-            // The command goes to _sqlConnection even when a transaction is given, so the
-            // transaction must belong to that same connection.
-            SqlCommand cmd = new SqlCommand(query, _sqlConnection, sqlTransaction);
-            cmd.CommandTimeout = timeout;
-            cmd.CommandType = commandType;
-
-            //add parameters
-            if (sqlParameters != null)
-                cmd.Parameters.AddRange(sqlParameters.ToArray());
-
-            SqlDataReader dr = null;
-            try
+            lock (this)
             {
-                dr = cmd.ExecuteReader();
-                // A reader with no columns yields an empty list, not an error.
-                int numFields = dr == null ? 0 : dr.FieldCount;
+                IList<T> retval = new List<T>();
 
-                //populate the list  
-                if (numFields > 0)
-                    while (dr.HasRows && dr.Read())
-                    {
-                        // For value types only the first column is used, and it is cast directly.
-                        // A DBNull or a different numeric type throws InvalidCastException.
-                        if (typeof(T).IsValueType)
-                            retval.Add((T)dr.GetValue(0));    //take first field only
-                        else
+                if (_sqlConnection == null) CheckConnection();
+
+                // The command goes to _sqlConnection even when a transaction is given, so the
+                // transaction must belong to that same connection.
+                SqlCommand cmd = new SqlCommand(query, _sqlConnection, sqlTransaction);
+                cmd.CommandTimeout = timeout;
+                cmd.CommandType = commandType;
+
+                //add parameters
+                if (sqlParameters != null)
+                    cmd.Parameters.AddRange(sqlParameters.ToArray());
+
+                SqlDataReader dr = null;
+                try
+                {
+                    dr = cmd.ExecuteReader();
+                    // A reader with no columns yields an empty list, not an error.
+                    int numFields = dr == null ? 0 : dr.FieldCount;
+
+                    //populate the list  
+                    if (numFields > 0)
+                        while (dr.HasRows && dr.Read())
                         {
-                            T item;
-                            retval.Add(item = new T());
+                            // For value types only the first column is used, and it is cast directly.
+                            // A DBNull or a different numeric type throws InvalidCastException.
+                            if (typeof(T).IsValueType)
+                                retval.Add((T)dr.GetValue(0));    //take first field only
+                            else
+                            {
+                                T item;
+                                retval.Add(item = new T());
 
-                            int i = numFields;
-                            // Columns are matched to public properties by exact name, and
-                            // unmatched columns are ignored. When two columns share a name, the
-                            // leftmost one is written last and wins. DBNull is set as null, which
-                            // throws for non-nullable value-type properties.
-                            while ((--i) >= 0)
-                                if (typeof(T).GetProperty(dr.GetName(i)) != null)
-                                {
-                                    typeof(T).GetProperty(dr.GetName(i)).SetValue(item, (dr.IsDBNull(i)) ? null : dr.GetValue(i), null);
-                                }
+                                int i = numFields;
+                                // Columns are matched to public properties by exact name, and
+                                // unmatched columns are ignored. When two columns share a name, the
+                                // leftmost one is written last and wins. DBNull is set as null, which
+                                // throws for non-nullable value-type properties.
+                                while ((--i) >= 0)
+                                    if (typeof(T).GetProperty(dr.GetName(i)) != null)
+                                    {
+                                        typeof(T).GetProperty(dr.GetName(i)).SetValue(item, (dr.IsDBNull(i)) ? null : dr.GetValue(i), null);
+                                    }
+                            }
                         }
-                    }
-            }
-            finally
-            { if (dr != null && !dr.IsClosed) dr.Close(); }
+                }
+                finally
+                { if (dr != null && !dr.IsClosed) dr.Close(); }
 
-            return retval;
+                return retval;
+            }
         }
 
 
