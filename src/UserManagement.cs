@@ -181,6 +181,7 @@ namespace EVTAVAN.ARC.Engine
                     else if (grp == strArcGroupsPrefix + "ARCUsers3") userRole = UserRoleEnum.Users3;
                     else if (grp == strArcGroupsPrefix + "ARCUsers4") userRole = UserRoleEnum.Users4;
                     else if (grp == strArcGroupsPrefix + "ARCUsers5") userRole = UserRoleEnum.Users5;
+                    if (userRole == UserRoleEnum.Administrators) break;
                 }
             }
             return userRole;
