@@ -26,7 +26,7 @@ namespace EVTAVAN.ARC.Engine.Utilities
         public static string Encrypt(string originalStr, string key)
         {
 
-            byte[] inputByteArray = Encoding.ASCII.GetBytes(originalStr);
+            byte[] inputByteArray = Encoding.UTF8.GetBytes(originalStr);
 
             byte[] outputByteArray = new Byte[] { };
 
@@ -88,7 +88,7 @@ namespace EVTAVAN.ARC.Engine.Utilities
                     }
                 }
             }
-            return Encoding.ASCII.GetString(outputByteArray).Replace("\0", "");
+            return Encoding.UTF8.GetString(outputByteArray).Replace("\0", "");
 
         }
 
