@@ -35,7 +35,7 @@ namespace EVTAVAN.ARC.Engine.Utilities
 
                 string strDecrypted = CryptoString.Decrypt(str, _CryptoKey);
 
-                byte[] dataArray = Encoding.ASCII.GetBytes(strDecrypted);
+                byte[] dataArray = Encoding.UTF8.GetBytes(strDecrypted);
 
                 MemoryStream ms = new MemoryStream(dataArray);
 
@@ -61,7 +61,7 @@ namespace EVTAVAN.ARC.Engine.Utilities
 
                 string strDecrypted = CryptoString.Decrypt(str, _CryptoKey);
 
-                byte[] dataArray = Encoding.ASCII.GetBytes(strDecrypted);
+                byte[] dataArray = Encoding.UTF8.GetBytes(strDecrypted);
 
                 MemoryStream ms = new MemoryStream(dataArray);
 
