@@ -128,31 +128,37 @@ namespace EVTAVAN.ARC.Engine.Utilities
                     foreach (XmlNode node in xmlDocument.LastChild.ChildNodes)
                     {
                         regExp = string.Empty;
-                        //if node is activated
-                        if (node.Attributes["active"] != null && node.Attributes["active"].Value.ToLower(CultureInfo.InvariantCulture) == "true")
+                        try
                         {
-                            if (node.Attributes["fullregex"] != null && node.Attributes["fullregex"].Value.ToLower(CultureInfo.InvariantCulture) == "true")
+                            //if node is activated
+                            if (node.Attributes["active"] != null && node.Attributes["active"].Value.ToLower(CultureInfo.InvariantCulture) == "true")
                             {
-                                //regex is not a string of char-codes. full regex in innerXml code. Must be terminated with {n} (n=multiple search string length
-                                regexDic.Add(node.Attributes["name"].Value.ToLower(CultureInfo.InvariantCulture), new Regex(node.InnerText));
-                            }
-                            else if (node.Attributes["name"].Value.ToLower(CultureInfo.InvariantCulture) == "default")
-                            {
-                                //check for the default Regex. If not already found in Config, use it
-                                regexDic.Add("default", new Regex(@"^(\x10)?(?<BarCode>[0-9,a-z,A-Z]*(?<Escape>([\],[\x1D])?)[0-9,a-z,A-Z]*)(\x10)?$"));
-                            }
-                            else
-                            {
-                                if (String.IsNullOrEmpty(node.InnerText) || !charCodes.IsMatch(node.InnerText))
-                                    continue;
-                                foreach (Match m in charCodes.Matches(node.InnerText))
+                                if (node.Attributes["fullregex"] != null && node.Attributes["fullregex"].Value.ToLower(CultureInfo.InvariantCulture) == "true")
                                 {
-                                    if (m.Groups["char"] != null)
-                                        regExp += @"\x" + int.Parse(m.Groups["char"].Value).ToString("X");
+                                    //regex is not a string of char-codes. full regex in innerXml code. Must be terminated with {n} (n=multiple search string length
+                                    regexDic.Add(node.Attributes["name"].Value.ToLower(CultureInfo.InvariantCulture), new Regex(node.InnerText));
                                 }
-                                //not case sensitive, save Name in lower case
-                                regexDic.Add(node.Attributes["name"].Value.ToLower(CultureInfo.InvariantCulture), new Regex(regexBegin + regExp + regexEnd));
+                                else if (node.Attributes["name"].Value.ToLower(CultureInfo.InvariantCulture) == "default")
+                                {
+                                    //check for the default Regex. If not already found in Config, use it
+                                    regexDic.Add("default", new Regex(@"^(\x10)?(?<BarCode>[0-9,a-z,A-Z]*(?<Escape>([\],[\x1D])?)[0-9,a-z,A-Z]*)(\x10)?$"));
+                                }
+                                else
+                                {
+                                    if (String.IsNullOrEmpty(node.InnerText) || !charCodes.IsMatch(node.InnerText))
+                                        continue;
+                                    foreach (Match m in charCodes.Matches(node.InnerText))
+                                    {
+                                        if (m.Groups["char"] != null)
+                                            regExp += @"\x" + int.Parse(m.Groups["char"].Value).ToString("X");
+                                    }
+                                    //not case sensitive, save Name in lower case
+                                    regexDic.Add(node.Attributes["name"].Value.ToLower(CultureInfo.InvariantCulture), new Regex(regexBegin + regExp + regexEnd));
+                                }
                             }
+                        }
+                        catch (Exception)
+                        {
                         }
                     }
                 }
@@ -181,6 +187,8 @@ namespace EVTAVAN.ARC.Engine.Utilities
                     string[] values;
                     foreach (XmlNode node in xmlDocument.LastChild.ChildNodes)
                     {
+                        // A comment or other non-element node has no attributes.
+                        if (node.Attributes == null) continue;
                         //fullregexes have no multiple search string(wihtout children) so if they are configured switch to next
                         if(node.Attributes["fullregex"] != null && node.Attributes["fullregex"].Value.ToLower(CultureInfo.InvariantCulture) == "true")
                         {}
