@@ -16,12 +16,14 @@ namespace EVTAVAN.ARC.Engine.Tests
                 "01" + Gtin + "10LOT1" + GS + "21SER001",
                 "99000" + "01" + Gtin + "10LOT1" + GS + "21SER002",
                 "*111" + Gtin + "SER003",
+                // A last serial without separator may hold up to 20 characters; this one has 19.
+                "01" + Gtin + "10LOT1" + GS + "21SER0000000000000004",
             });
 
             Assert.True(kot.CoerCarreKot);
             Assert.Equal("CARTON7", kot.Header);
-            Assert.Equal(2, kot.CountValid);
-            Assert.Equal(new[] { "SER001", "SER003" }, new[] { kot.SN[0], kot.SN[1] });
+            Assert.Equal(3, kot.CountValid);
+            Assert.Equal(new[] { "SER001", "SER003", "SER0000000000000004" }, new[] { kot.SN[0], kot.SN[1], kot.SN[2] });
             Assert.Equal(1, kot.CountNoValid);
             Assert.Equal("SER002", kot.SNKO[0]);
         }

@@ -148,6 +148,55 @@ namespace EVTAVAN.ARC.Engine.Tests
             }
         }
 
+        /// <summary>Takes the request and answers nothing, as a server that goes down would.</summary>
+        private sealed class SilentRPCServer : IRPCServer
+        {
+            public readonly ManualResetEvent RequestArrived = new ManualResetEvent(false);
+
+            public void ProcessRPCRequest(uint clientID, int requestID, RPCMsgBase requestMsg)
+            {
+                RequestArrived.Set();
+            }
+        }
+
+        [Fact]
+        public void AnRPCWithoutTimeoutFailsWhenTheServerClosesTheLinkBeforeReplying()
+        {
+            int port = Loopback.FreePort();
+            SilentRPCServer handler = new SilentRPCServer();
+            NetworkServer server = new NetworkServer(port, false, handler);
+            NetworkClient client = new NetworkClient();
+            NetworkClient other = new NetworkClient();
+            try
+            {
+                server.Start();
+                client.Start(new IPEndPoint(IPAddress.Loopback, port), false);
+                Assert.True(WaitFor(() => client.Connected), "the client did not finish the Hello handshake");
+
+                RPCMsgBase reply = null;
+                System.Threading.Tasks.Task<ESynchronousRPC> call = System.Threading.Tasks.Task.Run(
+                    () => client.SendRPC(new RPCXmlMsg(RPCTypeEnum.Request, null), Timeout.Infinite, out reply));
+                Assert.True(handler.RequestArrived.WaitOne(Wait), "the server did not receive the request");
+                server.Stop();
+
+                Assert.True(call.Wait(Wait), "SendRPC still waits after the link closed");
+                Assert.Equal(ESynchronousRPC.SendFailed, call.Result);
+                Assert.Null(reply);
+                // The stopped server starts again and takes a new client.
+                server.Start();
+                other.Start(new IPEndPoint(IPAddress.Loopback, port), true);
+                Assert.True(WaitFor(() => other.Connected), "the restarted server did not take a client");
+            }
+            finally
+            {
+                other.Stop();
+                other.Dispose();
+                client.Stop();
+                server.Stop();
+                client.Dispose();
+                server.Dispose();
+            }
+        }
 
         private static bool WaitFor(Func<bool> condition)
         {

@@ -48,13 +48,26 @@ namespace EVTAVAN.ARC.Engine.Tests
                 new FDCWORFLD { COLUMNNAME = "CUSTNAME", FIELDTYPE = "string", FIELDLENGTH = "40", FIELDTEXTVALUE = "O'Brien" },
                 new FDCWORFLD { COLUMNNAME = "QTYORD", FIELDTYPE = "int", FIELDTEXTVALUE = "120" },
                 new FDCWORFLD { COLUMNNAME = "PRICE", FIELDTYPE = "decimal", FIELDLENGTH = "10", FIELDTEXTVALUE = "" },
+                new FDCWORFLD { COLUMNNAME = "RATE", FIELDTYPE = "decimal", FIELDLENGTH = "10,2", FIELDTEXTVALUE = "12.5" },
+                new FDCWORFLD { COLUMNNAME = "EXPDAT", FIELDTYPE = "datetime", FIELDTEXTVALUE = "20240305" },
             };
 
-            SqlParameter[] parameters = new SqlManager().CreateDynamicQuerySQLParameters(fields, "P1", "PO");
+            // The SQL text does not depend on the station's culture, here one with a decimal comma.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            SqlParameter[] parameters;
+            try
+            {
+                parameters = new SqlManager().CreateDynamicQuerySQLParameters(fields, "P1", "PO");
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
 
-            Assert.Equal("IF OBJECT_ID('tempdb..##tmpOrderCreate') IS NOT NULL DROP TABLE ##tmpOrderCreate; CREATE TABLE ##tmpOrderCreate ( PNTID  VARCHAR(6),  ORDTYP VARCHAR(6), CUSTNAME varchar(40), QTYORD int, PRICE decimal(10))",
+            Assert.Equal("IF OBJECT_ID('tempdb..##tmpOrderCreate') IS NOT NULL DROP TABLE ##tmpOrderCreate; CREATE TABLE ##tmpOrderCreate ( PNTID  VARCHAR(6),  ORDTYP VARCHAR(6), CUSTNAME varchar(40), QTYORD int, PRICE decimal(10), RATE decimal(10,2), EXPDAT datetime)",
                 parameters.Single(p => p.ParameterName == "@TmpTableCreateQuery").Value);
-            Assert.Equal("INSERT INTO ##tmpOrderCreate (PNTID,ORDTYP,CUSTNAME,QTYORD,PRICE) VALUES ('P1','PO', 'O''Brien', 120, 0)",
+            Assert.Equal("INSERT INTO ##tmpOrderCreate (PNTID,ORDTYP,CUSTNAME,QTYORD,PRICE,RATE,EXPDAT) VALUES ('P1','PO', 'O''Brien', 120, 0, 12.5, '20240305')",
                 parameters.Single(p => p.ParameterName == "@TmpTableInsertQuery").Value);
         }
 
@@ -139,6 +152,17 @@ namespace EVTAVAN.ARC.Engine.Tests
             Assert.EndsWith(expectedEnd, sql.SqlString);
             Assert.Equal(new[] { "@parPntid", "@parProdid", "@parMatid", "@parPackTyp" }, sql.GetSqlCustParameter().Select(p => p.ParameterName));
             Assert.Equal(matid, Param(sql, "@parMatid").Value);
+        }
+
+        // Work orders: the creation-date range covers the whole last day and stops before the next
+        // midnight, the first value SQL Server datetime rounds 23:59:59.999 up to.
+        [Fact]
+        public void OrderHeaderQueryEndsItsDateRangeOnTheLastDay()
+        {
+            SqlParam sql = SqlManager.GetFDCWORHD("P1", null, null, null, new DateTime(2026, 3, 1, 9, 0, 0), new DateTime(2026, 3, 5, 14, 30, 0), 10, null);
+
+            Assert.Equal(new DateTime(2026, 3, 1), Param(sql, "@parDateCreateFrom").Value);
+            Assert.Equal(new DateTime(2026, 3, 5, 23, 59, 59, 997), Param(sql, "@parDateCreateTo").Value);
         }
 
         // Labels: the ADCPRINT row a print job is queued with.

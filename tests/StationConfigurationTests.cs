@@ -72,11 +72,14 @@ namespace EVTAVAN.ARC.Engine.Tests
             Directory.CreateDirectory(folder);
             try
             {
-                ARCStationConfiguration config = Load(false);
+                // A setting with accented letters is written to the encrypted file as it is.
+                ARCStationConfiguration config = Load(false, StationXml().Replace("<AppSettings>", "<AppSettings><Key name='Site'>Quai Sud, entrepôt été</Key>"));
                 string file = Path.Combine(folder, "station.dat");
                 config.Save(file);
 
+                // Loading again into the same instance starts from an empty device set.
                 ARCStationConfiguration reloaded = new ARCStationConfiguration();
+                reloaded.Load(file, Context(reloaded, false));
                 reloaded.Load(file, Context(reloaded, false));
 
                 // Load adds the file's time stamp to the settings; the rest must be unchanged.

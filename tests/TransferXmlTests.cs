@@ -109,6 +109,14 @@ namespace EVTAVAN.ARC.Engine.Tests
             Assert.Equal(new[] { "S1" }, caseCarrier.ProductList[0].SerialNumberList);
             Assert.Null(caseCarrier.RefreshBoxQuantity());
             Assert.Equal(2, caseCarrier.KOCountBoxes());
+
+            // A root built from a row without a unit of measure is the shipment, and the mixed
+            // case under it leaves the root without one box product.
+            var root = new Tl.MohCarrier("", PalletSscc, "", DateTime.MinValue, false, "", 1);
+            rows.Add(Child(caseCarrier, 1));
+            root.BuildHierarchy(rows, true);
+            Assert.Equal(Tl.MohCarrierFormat.Shipment, root.CarrierFormat);
+            Assert.Null(root.GetBoxProductInfo());
         }
 
         [Fact]

@@ -104,7 +104,7 @@ namespace EVTAVAN.ARC.Engine.Tests
             string folder = Path.Combine(Path.GetTempPath(), "b10scan" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "BarCodeReader.Config"),
-                "<BarCodeReader><Scanner name=\"Hash\" active=\"true\" multiple=\"true\">35 35</Scanner></BarCodeReader>");
+                "<BarCodeReader><!-- scanners --><Scanner name=\"Hash\" active=\"true\" multiple=\"true\">35 35</Scanner></BarCodeReader>");
             AppDomain domain = AppDomain.CreateDomain("b10scan", null, AppDomain.CurrentDomain.SetupInformation);
             string[] seen;
             try
