@@ -42,7 +42,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void CryptoXmlWritesAnEncryptedDatFileAndReadsItBack()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "b9crypto" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "arc-crypto-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             try
             {

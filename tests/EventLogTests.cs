@@ -16,7 +16,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void WriteEntryLandsInTheEventLogGivenBySetEventLog()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "b10log" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "arc-log-" + Guid.NewGuid().ToString("N"));
             string previous = Environment.GetEnvironmentVariable("MONO_EVENTLOG_TYPE");
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + folder);
             string message = "Camera 2d Workerthread test " + Guid.NewGuid();

@@ -15,7 +15,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         [Fact]
         public void SendMailDeliversTheMessageWithItsAttachmentToTheSmtpServer()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "b10mail" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "arc-mail-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string report = Path.Combine(folder, "report.txt");
             File.WriteAllText(report, "lot 42 released");

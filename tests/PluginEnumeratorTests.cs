@@ -18,7 +18,7 @@ namespace EVTAVAN.ARC.Engine.Tests
         public void ScanListsTheDummyPluginsOfTheLibraryFolderByKindAndFillsAComboBox()
         {
             string library = typeof(ConfigurablePlugin).Assembly.Location;
-            string folder = Path.Combine(Path.GetTempPath(), "b10plugins" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "arc-plugins-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             try
             {

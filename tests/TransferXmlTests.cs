@@ -139,7 +139,7 @@ namespace EVTAVAN.ARC.Engine.Tests
 
         private static T WithFile<T>(XmlDocument doc, Func<string, T> read)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "b9xml" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "arc-xml-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             try
             {

@@ -101,11 +101,11 @@ namespace EVTAVAN.ARC.Engine.Tests
         {
             // StringBuffer reads BarCodeReader.Config from the working folder once per domain, when
             // first used; the plug-in scan builds one too, so the keys are typed in a fresh domain.
-            string folder = Path.Combine(Path.GetTempPath(), "b10scan" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "arc-scan-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "BarCodeReader.Config"),
                 "<BarCodeReader><!-- scanners --><Scanner name=\"Hash\" active=\"true\" multiple=\"true\">35 35</Scanner></BarCodeReader>");
-            AppDomain domain = AppDomain.CreateDomain("b10scan", null, AppDomain.CurrentDomain.SetupInformation);
+            AppDomain domain = AppDomain.CreateDomain("arc-scan", null, AppDomain.CurrentDomain.SetupInformation);
             string[] seen;
             try
             {
