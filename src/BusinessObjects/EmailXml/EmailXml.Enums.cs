@@ -7,7 +7,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
 {
     #region bean
     /// <summary>
-    /// Defines CarrierType enum.
+    /// Defines CarriersType enum.
     /// </summary>
     public enum CarriersType
     {
@@ -19,7 +19,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
     };
 
     /// <summary>
-    /// Defines CarrierType enum.
+    /// Defines ReturnAction enum.
     /// </summary>
     public enum ReturnAction
     {
@@ -31,7 +31,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
     };
 
     /// <summary>
-    /// Defines CarrierType enum.
+    /// Defines ReturnStatus enum.
     /// </summary>
     public enum ReturnStatus
     {
@@ -73,7 +73,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
     };
 
     /// <summary>
-    /// Defines CarrierType enum.
+    /// Defines PackagesType enum.
     /// </summary>
     public enum PackagesType
     {
