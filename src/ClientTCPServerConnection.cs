@@ -23,6 +23,12 @@ namespace EVTAVAN.ARC.Engine
         internal uint _ClientId;
         internal Socket _Handler;
         /// <summary>
+        /// Each connection receives into its own buffer and keeps its own unfinished message, so
+        /// clients sending at the same time do not mix their data.
+        /// </summary>
+        internal byte[] _ReceiveBuffer;
+        internal byte[] _PendingBuffer;
+        /// <summary>
         /// Lock objects are separate so sending and the acknowledge bookkeeping do not block each
         /// other.
         /// </summary>

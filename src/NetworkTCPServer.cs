@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 namespace EVTAVAN.ARC.Engine
 {
@@ -135,8 +134,7 @@ namespace EVTAVAN.ARC.Engine
 		protected void ReceiveCallback(IAsyncResult ar) {
 
 			try {
-				Tuple<ClientTCPServerConnection, byte[]> state = ar.AsyncState as Tuple<ClientTCPServerConnection, byte[]>;
-				ClientTCPServerConnection _client = state.Item1;
+				ClientTCPServerConnection _client = ar.AsyncState as ClientTCPServerConnection;
 				lock (_client._Sync) {
 					if (_client._Handler != null) {
 
@@ -167,9 +165,9 @@ namespace EVTAVAN.ARC.Engine
 
 							int bytesRead = _client._Handler.EndReceive(ar);
 							if (bytesRead > 0) {
-								byte[] receivedBuffer = state.Item2;
-								ProcessBufferChar(receivedBuffer, bytesRead, _client._Handler);
-								_client._Handler.BeginReceive(state.Item2, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), state);
+								byte[] receivedBuffer = _client._ReceiveBuffer;
+								ProcessBufferChar(receivedBuffer, bytesRead, _client);
+								_client._Handler.BeginReceive(_client._ReceiveBuffer, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), _client);
 							}
 							else {
 								lock (_ClientsSync) {
@@ -362,8 +360,8 @@ namespace EVTAVAN.ARC.Engine
 				Interlocked.Increment(ref _Connections);
 				FireNetworkConnectionStateChanged(_Connections > 0);
 				handler.NoDelay = true;
-				Tuple<ClientTCPServerConnection, byte[]> receiveState = Tuple.Create(_client, new byte[ReceiveBufferSize]);
-				handler.BeginReceive(receiveState.Item2, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), receiveState);
+				_client._ReceiveBuffer = new byte[ReceiveBufferSize];
+				handler.BeginReceive(_client._ReceiveBuffer, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), _client);
 				WaitHandle[] evts = new WaitHandle[] { _EvtServerStop };
 
 				while (acceptLoop) {
@@ -502,16 +500,10 @@ namespace EVTAVAN.ARC.Engine
 			}
 		}
 
-		private readonly ConditionalWeakTable<object, byte[]> _PendingBuffers = new ConditionalWeakTable<object, byte[]>();
-
-		internal bool ProcessBufferChar(byte[] receivedBuffer, int receivedLength, Socket handler) {
+		internal bool ProcessBufferChar(byte[] receivedBuffer, int receivedLength, ClientTCPServerConnection client) {
 			bool result = false;
 			byte[] lastBuffer;
-			object pendingKey = (object)handler ?? this;
-			byte[] PBBuffer;
-			lock (_PendingBuffers) {
-				_PendingBuffers.TryGetValue(pendingKey, out PBBuffer);
-			}
+			byte[] PBBuffer = client._PendingBuffer;
 			string debut = _Tagdeb;
 			string fin = _Tagfin;
 
@@ -618,11 +610,7 @@ namespace EVTAVAN.ARC.Engine
 				}
 			}
 
-			lock (_PendingBuffers) {
-				_PendingBuffers.Remove(pendingKey);
-				if (PBBuffer != null && PBBuffer.Length > 0)
-					_PendingBuffers.Add(pendingKey, PBBuffer);
-			}
+			client._PendingBuffer = PBBuffer;
 
 			return result;
 		}
