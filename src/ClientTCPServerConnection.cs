@@ -33,6 +33,8 @@ namespace EVTAVAN.ARC.Engine
         /// other.
         /// </summary>
         internal object _Sync = new object();
+        /// <summary>Set once the socket is closed and dropped, so the connection's loop ends.</summary>
+        internal System.Threading.ManualResetEvent _Closed = new System.Threading.ManualResetEvent(false);
         protected object ObjectsWaitingForAckSync = new object();
         protected object SocketSendSync = new object();
 

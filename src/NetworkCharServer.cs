@@ -204,6 +204,11 @@ namespace EVTAVAN.ARC.Engine
 
                                 state._Handler.BeginReceive(state._IOHelper.GetReceiveBuffer(), 0, NetworkSocketIOHelper.ReceiveBufferSize, SocketFlags.None, ReceiveCallback, state);
                             }
+                            else
+                            {
+                                // The client closed the link: the catch below drops it as on a lost link.
+                                throw new SocketException((int)SocketError.Shutdown);
+                            }
                         }
                         catch (Exception)
                         {
@@ -232,6 +237,8 @@ namespace EVTAVAN.ARC.Engine
                             catch (Exception) { }
                         }
                     }
+                    // A dropped client's loop in ClientConnectionHandler ends as well.
+                    if (state._Handler == null) state._Closed.Set();
                 }
             }
             catch
@@ -273,12 +280,19 @@ namespace EVTAVAN.ARC.Engine
                 byte[] test;
 
 
-                uint[] toRemoveId = new uint[10];
+                List<ClientCharConnection> clientsSnapshot;
+                lock (_ClientsSync)
+                {
+                    clientsSnapshot = new List<ClientCharConnection>(_Clients.Values);
+                }
+
+                uint[] toRemoveId = new uint[clientsSnapshot.Count];
 
                 Boolean remove = false;
                 int z = 0;
-                foreach (ClientCharConnection myKey in _Clients.Values)
+                foreach (ClientCharConnection myKey in clientsSnapshot)
                 {
+                    if (myKey._Handler == null) continue;
                     remove = false;
 
                     if (_kill == true)
@@ -419,7 +433,7 @@ namespace EVTAVAN.ARC.Engine
                     listener.NoDelay = true;
                     listener.BeginReceive(state._IOHelper.GetReceiveBuffer(), 0, NetworkSocketIOHelper.ReceiveBufferSize, SocketFlags.None, ReceiveCallback, state);
 
-                    WaitHandle[] evts = new WaitHandle[] { _EvtServerStop, state._IOHelper.ObjectToSendQueue.ItemQueuedEvent, state._IOHelper.ReceivedObjectQueue.ItemQueuedEvent };
+                    WaitHandle[] evts = new WaitHandle[] { _EvtServerStop, state._IOHelper.ObjectToSendQueue.ItemQueuedEvent, state._IOHelper.ReceivedObjectQueue.ItemQueuedEvent, state._Closed };
 
                     while (listening)
                     {
@@ -466,12 +480,13 @@ namespace EVTAVAN.ARC.Engine
                                         {
 
                                             // ist bereits ein Objekt mit dieser ID vorhanden so übernehmen wir diesen und löschen den alten
+                                            ClientCharConnection replaced = null;
                                             lock (_ClientsSync)
                                             {
                                                 uint tmpClientId = (obj as NetworkCmdHello).ClientId;
                                                 if (tmpClientId != state._ClientId)
                                                 {
-                                                    if (_Clients.ContainsKey(tmpClientId))
+                                                    if (_Clients.TryGetValue(tmpClientId, out replaced))
                                                     {
                                                         _Clients.Remove(tmpClientId);
                                                     }
@@ -484,6 +499,20 @@ namespace EVTAVAN.ARC.Engine
                                                     state._IOHelper.ClientId = tmpClientId;
                                                     state._IOHelper.UnitDefault = _UnitDefault;
                                                     _Clients.Add(state._ClientId, state);
+                                                }
+                                            }
+                                            // The old connection is closed too, so that its loop ends.
+                                            if (replaced != null)
+                                            {
+                                                lock (replaced._Sync)
+                                                {
+                                                    if (replaced._Handler != null)
+                                                    {
+                                                        if (replaced._Handler.Connected) replaced._Handler.Shutdown(SocketShutdown.Both);
+                                                        replaced._Handler.Close();
+                                                        replaced._Handler = null;
+                                                        Interlocked.Decrement(ref _Connections);
+                                                    }
                                                 }
                                             }
                                         }
@@ -502,6 +531,10 @@ namespace EVTAVAN.ARC.Engine
                                 }
 
                                 break;
+
+                            case 3: // the client is gone: its socket was closed and dropped
+                                listening = false;
+                                break;
                         } // switch
                     } // while
                 }
@@ -514,16 +547,29 @@ namespace EVTAVAN.ARC.Engine
             {
                 lock (_ClientsSync)
                 {
-                    _Clients.Remove(state._ClientId);
+                    // After a hello, the id may belong to the connection that took it over.
+                    ClientCharConnection registered;
+                    if (_Clients.TryGetValue(state._ClientId, out registered) && registered == state)
+                        _Clients.Remove(state._ClientId);
                 }
+                // Whoever closes the socket counts the connection off: the receive side, another
+                // connection's check or a hello may have done so already.
+                bool closedHere = false;
                 lock (state._Sync)
                 {
-                    if (state._Handler.Connected) state._Handler.Shutdown(SocketShutdown.Both);
-                    state._Handler.Close();
-                    state._Handler = null;
+                    if (state._Handler != null)
+                    {
+                        if (state._Handler.Connected) state._Handler.Shutdown(SocketShutdown.Both);
+                        state._Handler.Close();
+                        state._Handler = null;
+                        closedHere = true;
+                    }
                 }
-                Interlocked.Decrement(ref _Connections);
-                FireNetworkConnectionStateChanged(_Connections > 0);
+                if (closedHere)
+                {
+                    Interlocked.Decrement(ref _Connections);
+                    FireNetworkConnectionStateChanged(_Connections > 0);
+                }
             }
         }
 

@@ -204,6 +204,9 @@ namespace EVTAVAN.ARC.Engine
                             }
                         }
 					}
+					// A dropped client's loop in ClientConnectionHandler ends as well.
+					if (_client._Handler == null)
+						_client._Closed.Set();
 				}
 			}
 			catch {
@@ -362,7 +365,7 @@ namespace EVTAVAN.ARC.Engine
 				handler.NoDelay = true;
 				_client._ReceiveBuffer = new byte[ReceiveBufferSize];
 				handler.BeginReceive(_client._ReceiveBuffer, 0, ReceiveBufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), _client);
-				WaitHandle[] evts = new WaitHandle[] { _EvtServerStop };
+				WaitHandle[] evts = new WaitHandle[] { _EvtServerStop, _client._Closed };
 
 				while (acceptLoop) {
 					int n = WaitHandle.WaitAny(evts);
@@ -372,6 +375,10 @@ namespace EVTAVAN.ARC.Engine
 							//terminate thread
 							acceptLoop = false;
 							Thread.Sleep(100);
+							break;
+						case 1:
+							// the client is gone: its socket was closed and dropped
+							acceptLoop = false;
 							break;
 						default:
 							break;
@@ -387,9 +394,13 @@ namespace EVTAVAN.ARC.Engine
 					}
 				}
 
+				// Whoever closes the socket counts the connection off: the receive side or another
+				// connection's check may have done so already.
+				bool closedHere = false;
 				if (_client != null) {
 
 					lock (_client._Sync) {
+						closedHere = _client._Handler != null;
                         try {
                             if(_client._Handler.Connected)
 						        _client._Handler.Shutdown(SocketShutdown.Both);
@@ -403,8 +414,10 @@ namespace EVTAVAN.ARC.Engine
 					}
 				}
 
-				Interlocked.Decrement(ref _Connections);
-				FireNetworkConnectionStateChanged(_Connections > 0);
+				if (closedHere) {
+					Interlocked.Decrement(ref _Connections);
+					FireNetworkConnectionStateChanged(_Connections > 0);
+				}
 			}
 		}
 
@@ -473,8 +486,10 @@ namespace EVTAVAN.ARC.Engine
 		public void sendTcpmsg(string msg) {
 			byte[] b = Encoding.ASCII.GetBytes(msg);
 			if (b != null) {
-				foreach (ClientTCPServerConnection cli in _Clients.Values) {
-					cli.SendBufferChar(b, cli._Handler, false);
+				lock (_ClientsSync) {
+					foreach (ClientTCPServerConnection cli in _Clients.Values) {
+						cli.SendBufferChar(b, cli._Handler, false);
+					}
 				}
 			}
 		}
@@ -652,6 +667,9 @@ namespace EVTAVAN.ARC.Engine
         internal NetworkSocketIOHelper _IOHelper;
 
         internal object _Sync = new object();
+
+        /// <summary>Set once the socket is closed and dropped, so the connection's loop ends.</summary>
+        internal ManualResetEvent _Closed = new ManualResetEvent(false);
 	}
 
 }

@@ -37,6 +37,10 @@ namespace EVTAVAN.ARC.Engine.Tests
                                + "<msg><name type=\"n\" rN=\"R1\" rU=\"U1\" >RD</name><id>E201</id><Data>ABC</Data>" + End,
                                  terminal.ReadUntil("<Data>ABC</Data>" + End));
                 }
+                // A terminal that closes its link is dropped, and the server then stops cleanly.
+                WaitFor<NetworkCmdClientDisconnect>(commands);
+                Assert.False(server.Connected);
+                Assert.Empty(server.Clients);
             }
             finally { server.Stop(); server.Dispose(); }
         }
@@ -90,6 +94,17 @@ namespace EVTAVAN.ARC.Engine.Tests
                     server.sendTcpmsg("\u0002ACK\u0003");
                     Assert.Equal("\u0002ACK\u0003", terminal.ReadUntil("\u0003"));
                 }
+                // A terminal that left is counted once, so after a restart the next one counts.
+                WaitUntil(() => !server.Connected);
+                Thread.Sleep(300);
+                server.Stop();
+                server.Start();
+                using (var terminal = new Terminal(port))
+                {
+                    terminal.Write("\u0002AGAIN\u0003");
+                    WaitUntil(() => { lock (lines) return lines.Contains("AGAIN"); });
+                    Assert.True(server.Connected);
+                }
             }
             finally { server.Stop(); server.Dispose(); }
         }
@@ -105,6 +120,16 @@ namespace EVTAVAN.ARC.Engine.Tests
                 Thread.Sleep(50);
             }
             return found;
+        }
+
+        static void WaitUntil(Func<bool> condition)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(10);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < deadline, "condition not met");
+                Thread.Sleep(50);
+            }
         }
 
         static T Snapshot<T>(System.Collections.IList received) where T : class
