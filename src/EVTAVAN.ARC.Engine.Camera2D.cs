@@ -444,12 +444,11 @@ namespace EVTAVAN.ARC.Engine
                             if (EndPtr != buffer.Length)
                             {
                                 // Undo the skip past the start marker, so the copy begins at the
-                                // position FindInBuffer returned. Example: marker found at 10,
-                                // EndPtr 500. Then BeginPtr is 10 and EndPtr 498, and 490 bytes
-                                // (indexes 10 to 499) are written. The remainder starts at index
-                                // 500.
+                                // position FindInBuffer returned. Example: start marker found at
+                                // 10, end marker at 500. Then BeginPtr is 10, and 492 bytes
+                                // (indexes 10 to 501, both markers included) are written. The
+                                // remainder starts at index 502.
                                 BeginPtr -= 2;
-                                EndPtr -= 2;
                                 msTempBuffer.Write(buffer, BeginPtr, ((EndPtr - BeginPtr) + EndTrame.Length));
                                 // The stream is left positioned after the written bytes, so a
                                 // subscriber must seek to 0 before reading. The first argument is

@@ -12,8 +12,9 @@ namespace EVTAVAN.ARC.Engine.Tests
     /// <summary>
     /// The camera drivers against a camera played by the test on 127.0.0.1. Camera2D also opens a
     /// second link on a port it fixes itself (23 for Cognex telnet, 51237 for the M400 images);
-    /// nothing listens there, and a refused second link stops the data worker. So the handler holds
-    /// the "connected" notice, raised on the data worker, until the codes are in.
+    /// but in the image case nothing listens there, and a refused second link stops the data
+    /// worker. So the handler holds the "connected" notice, raised on the data worker, until the
+    /// codes are in.
     /// </summary>
     public class CameraTests
     {
@@ -62,6 +63,41 @@ namespace EVTAVAN.ARC.Engine.Tests
             finally
             {
                 cam.StopDevice();
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void M400HandsOnEachImageOfItsImagePortWithBothJpegMarkers()
+        {
+            List<byte[]> images = new List<byte[]>();
+            AutoResetEvent imageIn = new AutoResetEvent(false);
+            TcpListener listener = StartListener();
+            // The image port is fixed in the driver; the camera's address is this machine.
+            TcpListener imageListener = new TcpListener(IPAddress.Loopback, 51237);
+            imageListener.Start();
+            Camera2D cam = new Camera2D("127.0.0.1", PortOf(listener), false, true, Camera2D.TypeCam.Datalogic_M400);
+            cam.OnM400Read += (s, type, data) => { };
+            cam.OnCameraImageReceivedByte += (s, data, image) => { lock (images) images.Add(((MemoryStream)image).ToArray()); imageIn.Set(); };
+            try
+            {
+                cam.StartDevice();
+                using (TcpClient peer = Accept(listener))
+                using (TcpClient imagePeer = Accept(imageListener))
+                {
+                    NetworkStream stream = imagePeer.GetStream();
+                    stream.Write(new byte[] { 0, 0xFF, 0xD8, 1, 2, 0xFF, 0xD9 }, 0, 7);
+                    Assert.True(imageIn.WaitOne(5000));
+                    stream.Write(new byte[] { 0xFF, 0xD8, 3, 0xFF, 0xD9 }, 0, 5);
+                    Assert.True(imageIn.WaitOne(5000));
+
+                    Assert.Equal(new[] { new byte[] { 0xFF, 0xD8, 1, 2, 0xFF, 0xD9 }, new byte[] { 0xFF, 0xD8, 3, 0xFF, 0xD9 } }, images);
+                }
+            }
+            finally
+            {
+                cam.StopDevice();
+                imageListener.Stop();
                 listener.Stop();
             }
         }
