@@ -79,7 +79,7 @@ namespace EVTAVAN.ARC.Engine
 
         public override string ToString()
         {
-            return " Date : " + timestamp.ToString( "G" ) + " Version : " + val.ToString();
+            return " Date : " + timestamp.ToString( "G" ) + " Version : " + val;
         }
     }
 
@@ -146,19 +146,27 @@ namespace EVTAVAN.ARC.Engine
 
         public void CopyTo( TimestampedMessage destination )
         {
-            // Both locks are held so count, time and list are copied together. The message objects
-            // are shared with the source, not duplicated.
+            // Count, time and list are read together under the source's lock, then written under
+            // the destination's; no thread holds both locks, so copies and merges between two
+            // objects in both directions cannot deadlock. The message objects are shared with the
+            // source, not duplicated.
+            int count;
+            DateTime time;
+            List<TimestampedValue<string>> messages;
+            lock( sync )
+            {
+                count = val;
+                time = timestamp;
+                messages = new List<TimestampedValue<string>>( _MessageList );
+            }
             lock( destination.sync ) 
             {
                 try
                 {
-                    lock( sync )
-                    {
-                        destination.val = val;
-                        destination.timestamp = timestamp;
-                        destination._MessageList.Clear();
-                        destination._MessageList.AddRange( _MessageList );
-                    }
+                    destination.val = count;
+                    destination.timestamp = time;
+                    destination._MessageList.Clear();
+                    destination._MessageList.AddRange( messages );
                 }
                 catch
                 {}
@@ -173,19 +181,26 @@ namespace EVTAVAN.ARC.Engine
         {
             if ( destination.val == 0 )
                 return;
+            // The other is read under its own lock first, as in CopyTo, so no thread holds both.
+            int count;
+            DateTime time;
+            List<TimestampedValue<string>> messages;
+            lock( destination.sync )
+            {
+                count = destination.val;
+                time = destination.timestamp;
+                messages = new List<TimestampedValue<string>>( destination._MessageList );
+            }
             lock( sync )
             {
                 try
                 {
-                    lock( destination.sync )
-                    {
-                        val += destination.val;
-                        int compResult = DateTime.Compare( timestamp, destination.timestamp );
-                        if (compResult <= 0)
-                            timestamp = destination.timestamp;
-                        _MessageList.AddRange( destination._MessageList );
-                        _MessageList.Sort((a, b) => DateTime.Compare(a.TimeStamp, b.TimeStamp));
-                    }
+                    val += count;
+                    int compResult = DateTime.Compare( timestamp, time );
+                    if (compResult <= 0)
+                        timestamp = time;
+                    _MessageList.AddRange( messages );
+                    _MessageList.Sort((a, b) => DateTime.Compare(a.TimeStamp, b.TimeStamp));
                 }
                 catch { }
             }

@@ -53,5 +53,30 @@ namespace EVTAVAN.ARC.Engine.Tests
             Assert.Equal(later, station.TimeStamp);
             Assert.Equal(new[] { "s1", "d1", "s2" }, station.MessageList.Select(m => m.Value));
         }
+
+        [Fact]
+        public void CopiesBetweenTwoMessagesInBothDirectionsAtOnceFinish()
+        {
+            var a = new TimestampedMessage();
+            var b = new TimestampedMessage();
+            a.Add("a");
+            b.Add("b");
+
+            var one = new Thread(() => { for (int i = 0; i < 20000; i++) a.CopyTo(b); }) { IsBackground = true };
+            var two = new Thread(() => { for (int i = 0; i < 20000; i++) b.CopyTo(a); }) { IsBackground = true };
+            one.Start();
+            two.Start();
+
+            Assert.True(one.Join(20000) && two.Join(20000), "deadlock");
+        }
+
+        [Fact]
+        public void TextOfAnUnsetVersionAndOfANullMessageHasNoValue()
+        {
+            Assert.EndsWith(" Version : ", new TimestampedVersion().ToString());
+            var messages = new TimestampedMessage();
+            messages.Add(null);
+            Assert.EndsWith("Version : \n", messages.ToString());
+        }
     }
 }
