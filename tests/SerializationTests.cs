@@ -27,6 +27,16 @@ namespace EVTAVAN.ARC.Engine.Tests
         }
 
         [Fact]
+        public void ModuleTypesOfALineAreCopied()
+        {
+            var types = (PLModuleTypes)ObjectCloner.Clone(new EVTAVAN.ARC.Engine.Configuration.DeviceControls.DummyProductionLine().GetModuleTypes());
+
+            Assert.NotEmpty(types);
+            foreach (var type in types)
+                Assert.Equal(type.Key, type.Value.Name);
+        }
+
+        [Fact]
         public void MesManagementCollectionIsSavedAsXmlTextAndReadBack()
         {
             var saved = new Mes.MESManagementCollection();
