@@ -112,6 +112,8 @@ namespace EVTAVAN.ARC.Engine.Tests
             // The edited configuration, as saved, loads again with the item and sub-item
             // subscriptions under the new names only.
             Assert.Contains(@"IOPort=""IO2\In2""", config.GetXml());
+            // Reading the XML is no save: the edits still count as changed.
+            Assert.True(config.Changed);
             ClientSubscriptions subscriptions = Load(false, config.GetXml()).Devices.Clients["C1"].Subscriptions;
             Assert.True(subscriptions.Exist("R2", null) && subscriptions.Exist("R2", "U1"));
             Assert.True(subscriptions.Exist("PL2", null) && subscriptions.Exist("PL2", "M1"));

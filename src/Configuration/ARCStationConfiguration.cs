@@ -1190,9 +1190,6 @@ namespace EVTAVAN.ARC.Engine.Configuration
             foreach (ClientBase client in _Devices.Clients)
                 SaveClient(client, nodeClients);
 
-            // SaveConfig clears the structural flag itself, so GetXml and Clone also reset it.
-            _Changed = false;
-
             return doc;
         }
 
