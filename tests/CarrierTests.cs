@@ -24,6 +24,8 @@ namespace EVTAVAN.ARC.Engine.Tests
             CarrierBO shipment = rows[0];
 
             shipment.BuildParentalLinks(rows, true);
+            Assert.Equal(new[] { rows[3], rows[4], rows[6] }, shipment.SelectAll(4));
+            Assert.Empty(rows[2].SelectAll(2));
             List<CarrierBO> fixedCarriers = shipment.CheckAndFixHomogeneity();
 
             Assert.Equal(7, fixedCarriers.Count);
@@ -104,6 +106,15 @@ namespace EVTAVAN.ARC.Engine.Tests
 
             Assert.StartsWith("Orphan Detected :", ex.Message);
             Assert.Contains("SN :GTIN/EMPTY", ex.Message);
+        }
+
+        [Fact]
+        public void ABlankBoxQuantityIsUnknown()
+        {
+            object[] values = Row(2, null, "3", "", "PAL1");
+            values[values.Length - 1] = " ";
+
+            Assert.Null(Carriers(values)[0].BoxQuantity);
         }
 
         private static List<CarrierBO> Carriers(params object[][] rows)

@@ -98,9 +98,9 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
             // digits 0 to 4; for example "1230" gives 1230 % 10 = 0. Any other path leaves it
             // null.
             _unitOfMeasure = !(new Regex("^[0-4]+$")).IsMatch(row["FullPath"].ToString().Trim()) ? (int?)null : int.Parse(row["FullPath"].ToString().Trim(), CultureInfo.InvariantCulture) % 10;
-            // A DBNull quantity or one with non-digit text gives null; for example " 12 " is
-            // trimmed and parsed to 12.
-            _boxQuantity = row["QTYBOX"] == DBNull.Value ? (int?)null : !(new Regex(@"^\d*$")).IsMatch(row["QTYBOX"].ToString().Trim()) ? (int?)null : int.Parse(row["QTYBOX"].ToString().Trim(), CultureInfo.InvariantCulture);
+            // A DBNull, blank or non-digit quantity gives null; for example " 12 " is trimmed and
+            // parsed to 12.
+            _boxQuantity = row["QTYBOX"] == DBNull.Value ? (int?)null : !(new Regex(@"^\d+$")).IsMatch(row["QTYBOX"].ToString().Trim()) ? (int?)null : int.Parse(row["QTYBOX"].ToString().Trim(), CultureInfo.InvariantCulture);
             if (columnnames.Contains("MATNAM"))
             {
                 _productDescription = row["MATNAM"].ToString();
@@ -149,7 +149,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
             // sent to DateTime.Parse.
             _expiryDate = string.IsNullOrEmpty(row["EXPDAT"].ToString()) ? null : DateTime.Parse(row["EXPDAT"].ToString().Trim(), CultureInfo.InvariantCulture).ToString("yyyyMMdd");
             _unitOfMeasure = !(new Regex("^[0-4]+$")).IsMatch(row["FullPath"].ToString().Trim()) ? (int?)null : int.Parse(row["FullPath"].ToString().Trim(), CultureInfo.InvariantCulture) % 10;
-            _boxQuantity = !string.IsNullOrEmpty(row["QTYBOX"].ToString()) && (new Regex(@"^\d*$")).IsMatch(row["QTYBOX"].ToString().Trim()) ? int.Parse(row["QTYBOX"].ToString().Trim(), CultureInfo.InvariantCulture) : (int?)null;
+            _boxQuantity = !string.IsNullOrEmpty(row["QTYBOX"].ToString()) && (new Regex(@"^\d+$")).IsMatch(row["QTYBOX"].ToString().Trim()) ? int.Parse(row["QTYBOX"].ToString().Trim(), CultureInfo.InvariantCulture) : (int?)null;
             _keyVal = row.Table.Columns.Contains("KEYVAL") ? row["KEYVAL"].ToString() : null;
             _parentQtyuom = row.Table.Columns.Contains("ParentQtyuom") ? row["ParentQtyuom"].ToString() : null;
             _matTyp = row.Table.Columns.Contains("MATTYP") ? row["MATTYP"].ToString() : null;
@@ -795,7 +795,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
             // A carrier at exactly the requested level is returned on its own, without searching
             // its children.
             if (_level == level) return new List<CarrierBO> { this };
-            if (_level < level) return new List<CarrierBO>();
+            if (_level > level) return new List<CarrierBO>();
             var carrierList = new List<CarrierBO>();
             List<CarrierBO> listOfChildren = getAllChildCarriers();
             if (listOfChildren != null)
@@ -803,7 +803,7 @@ namespace EVTAVAN.ARC.Engine.BusinessObjects.EmailXml
                 foreach (var carrier in listOfChildren)
                 {
                     if (carrier.Level == level) carrierList.Add(carrier);
-                    else if (carrier.Level > level) carrierList.AddRange(carrier.SelectAll(level));
+                    else if (carrier.Level < level) carrierList.AddRange(carrier.SelectAll(level));
                 }
             }
             return carrierList;
