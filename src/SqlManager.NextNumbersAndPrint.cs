@@ -665,12 +665,13 @@ namespace EVTAVAN.ARC.Engine
                 try
                 {
                     SqlCommand sqlCmd = null;
-                    // The update is keyed on plant and type only, so it applies to every ADCCOUNT
-                    // row of that type, whatever the CNTVAL.
-                    sqlCmd = new SqlCommand(" UPDATE ADCCOUNT set CNTID=@CNTID where PNTID=@parPntid and CNTTYP=@parType");
+                    // The update is keyed like the read above: on plant and type, and on CNTVAL
+                    // unless it is "0".
+                    sqlCmd = new SqlCommand(" UPDATE ADCCOUNT set CNTID=@CNTID where PNTID=@parPntid and CNTTYP=@parType" + (parCntVal != "0" ? " and CNTVAL=@parCntVal" : ""));
                     sqlCmd.Parameters.Add("@CNTID", SqlDbType.VarChar).Value = xCNTID;
                     sqlCmd.Parameters.Add("@parPntid", SqlDbType.VarChar).Value = parPntid ?? string.Empty;
                     sqlCmd.Parameters.Add("@parType", SqlDbType.VarChar).Value = parType ?? string.Empty;
+                    sqlCmd.Parameters.Add("@parCntVal", SqlDbType.VarChar).Value = parCntVal ?? string.Empty;
                     // The command is built by hand, so the connection and the optional transaction
                     // must be attached explicitly.
                     CheckConnection();
@@ -831,9 +832,7 @@ namespace EVTAVAN.ARC.Engine
                     case "01":
                         if (string.IsNullOrEmpty(outVge))
                             throw new ArcException("GTIN is undefined when trying to create SGTIN number");
-                        // This branch reads the extension digit from the pack code field, not from
-                        // the homogeneous code.
-                        outEAN = xPackComplete.Substring(2, 1) + outVge.Substring(1);
+                        outEAN = xCheckyPackComplete.Substring(2, 1) + outVge.Substring(1);
                         xSecKey = BaseRoutine.AddGS1CheckDigit(outEAN.Substring(0, outEAN.Length - 1));
                         outKeyval = "GTIN-96";
                         break;

@@ -200,9 +200,9 @@ namespace EVTAVAN.ARC.Engine
                 // parQtyUom after this reassignment.
                 parQtyUom = "2";
             }
-            // This filter matches on QTYUOM rather than LINID, so it hits every line of the order
-            // split on this machine that has the matching unit. QTYSAM is not touched here.
-            psSql.SqlString += " WHERE  PNTID = @PNTID AND MACGRP = @MACGRP AND MACID = @MACID  AND ORDTYP = @ORDTYP AND ORDID = @ORDID AND QTYUOM = @QTYUOM AND ORDSPLIT = @ORDSPLIT ";
+            // The row is the given line's on this machine, held in the matching unit. QTYSAM is not
+            // touched here.
+            psSql.SqlString += " WHERE  PNTID = @PNTID AND MACGRP = @MACGRP AND MACID = @MACID  AND ORDTYP = @ORDTYP AND ORDID = @ORDID AND LINID = @LINID AND QTYUOM = @QTYUOM AND ORDSPLIT = @ORDSPLIT ";
 
             psSql.SetSqlCustParameter(new SqlParameter[] { 
                 new SqlParameter { ParameterName = "@PNTID", SqlDbType = SqlDbType.VarChar, Size = 6, Value = parPlantId.Trim() } 

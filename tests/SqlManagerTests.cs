@@ -87,6 +87,17 @@ namespace EVTAVAN.ARC.Engine.Tests
             Assert.Equal("10", Param(sql, "@STAID").Value);
         }
 
+        // Machine quantities: a count in unit "4" is added to the given line's row held in unit "2".
+        [Fact]
+        public void MachineQuantityInUnit4IsAddedToTheLineRowInUnit2()
+        {
+            SqlParam sql = SqlManager.UpdateFDCMACTR_QTYCMP_QTYUOM_USMarket("P1", "LINE1", "U1", "PO", "4500001", "10", "4500001-1", "3", "0", "4");
+
+            Assert.StartsWith("UPDATE  FDCMACTR SET QTYCMP += @QTYCMP", sql.SqlString);
+            Assert.Contains(" AND LINID = @LINID AND QTYUOM = @QTYUOM ", sql.SqlString);
+            Assert.Equal("2", Param(sql, "@QTYUOM").Value);
+        }
+
         // Serial-number counters: the counter query's value filter (wildcard, range, upper bound)
         // with quotes doubled by EscapeSqlValue.
         [Theory]
