@@ -11,8 +11,8 @@ namespace EVTAVAN.ARC.Engine.Tests
 {
     /// <summary>
     /// The camera drivers against a camera played by the test on 127.0.0.1. Camera2D also opens a
-    /// second link on a port it fixes itself (23 for Cognex telnet, 51237 for the M400 images);
-    /// but in the image case nothing listens there, and a refused second link stops the data
+    /// second link on a port it fixes itself (23 for Cognex telnet, 51237 for the M400 images).
+    /// Outside the image case nothing listens there, and a refused second link stops the data
     /// worker. So the handler holds the "connected" notice, raised on the data worker, until the
     /// codes are in.
     /// </summary>

@@ -96,7 +96,6 @@ namespace EVTAVAN.ARC.Engine.Tests
                 }
                 // A terminal that left is counted once, so after a restart the next one counts.
                 WaitUntil(() => !server.Connected);
-                Thread.Sleep(300);
                 server.Stop();
                 server.Start();
                 using (var terminal = new Terminal(port))
@@ -112,13 +111,8 @@ namespace EVTAVAN.ARC.Engine.Tests
 
         static T WaitFor<T>(System.Collections.IList received) where T : class
         {
-            DateTime deadline = DateTime.Now.AddSeconds(10);
-            T found;
-            while ((found = Snapshot<T>(received)) == null)
-            {
-                Assert.True(DateTime.Now < deadline, "nothing received");
-                Thread.Sleep(50);
-            }
+            T found = null;
+            WaitUntil(() => (found = Snapshot<T>(received)) != null);
             return found;
         }
 
