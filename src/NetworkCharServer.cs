@@ -616,7 +616,9 @@ namespace EVTAVAN.ARC.Engine
                 }
                 catch
                 {
-
+                    // The port may be taken: bind again after a while, unless the server stops or is disposed.
+                    try { if (_EvtServerStop.WaitOne(1000)) looping = false; }
+                    catch (ObjectDisposedException) { looping = false; }
                 }
                 finally
                 {

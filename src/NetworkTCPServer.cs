@@ -460,6 +460,9 @@ namespace EVTAVAN.ARC.Engine
 						}
 					}
 					catch (Exception) {
+						// The port may be taken: bind again after a while, unless the server stops or is disposed.
+						try { if (_EvtServerStop.WaitOne(1000)) exit = false; }
+						catch (ObjectDisposedException) { exit = false; }
 					}
 					finally {
 						try {

@@ -109,6 +109,47 @@ namespace EVTAVAN.ARC.Engine.Tests
         }
 
 
+        [Fact]
+        public void ServersOnATakenPortEndOnStopBindOnceItIsFreeAndEndWhenDisposed()
+        {
+            int port = Loopback.FreePort();
+            EndsOnStopWhileItsPortIsTakenAndWhenDisposed(new CharServer(port), port);
+            port = Loopback.FreePort();
+            EndsOnStopWhileItsPortIsTakenAndWhenDisposed(new LineServer(port), port);
+        }
+
+        static void EndsOnStopWhileItsPortIsTakenAndWhenDisposed(IServerUnderTest server, int port)
+        {
+            var taken = new TcpListener(IPAddress.Loopback, port);
+            taken.Start();
+            server.Start();
+            Thread.Sleep(300);
+            server.Stop();
+            Assert.True(server.Main.Join(5000), server.GetType().Name + " still runs after Stop");
+
+            server.Start();
+            Thread.Sleep(300);
+            taken.Stop();
+            using (new Terminal(port)) { }
+            server.Dispose();
+            Assert.True(server.Main.Join(5000), server.GetType().Name + " still runs after Dispose");
+        }
+
+        interface IServerUnderTest { void Start(); void Stop(); void Dispose(); Thread Main { get; } }
+
+        sealed class CharServer : NetworkCharServer, IServerUnderTest
+        {
+            public CharServer(int port) : base(port, false, null, false) { }
+            public Thread Main { get { return _ServerThread; } }
+        }
+
+        sealed class LineServer : NetworkTCPServer, IServerUnderTest
+        {
+            public LineServer(int port) : base(port, false, null, false, false, "\u0002", "\u0003") { }
+            public Thread Main { get { return _ServerThread; } }
+        }
+
+
         static T WaitFor<T>(System.Collections.IList received) where T : class
         {
             T found = null;
